@@ -1,0 +1,92 @@
+using UnityEngine;
+
+public class LeaderboardButton : CustomButtonTextures {
+	private GUITexture gui;
+	private StartFactory factoryScript;
+	private bool touchBegan = false;
+	
+	void Start () {
+		if (Application.platform == RuntimePlatform.IPhonePlayer && !IronSlaysMain.isLite)
+		{
+			GameObject jump = GameObject.Find("StartFactory");
+			factoryScript = jump.GetComponent("StartFactory") as StartFactory;
+			gui = GetComponent<GUITexture>();
+			touchBegan = false;
+		}
+		else
+		{
+			Object.Destroy (gameObject);
+		}
+	}
+	
+	void Update () {
+		if (factoryScript.GetFactoryState() == StartFactory.FactoryState.Achievement ||
+			factoryScript.GetFactoryState() == StartFactory.FactoryState.Open)
+		{
+			ButtonEnabled(true);
+			int tcount = Input.touchCount;
+			if(tcount == 1){
+				for(int i=0; i<tcount; i++){
+					Touch Tch = Input.GetTouch(i);
+					// タップした座標にオブジェクトがあるかどうか調べる
+					if( gui.HitTest(Tch.position, Camera.main) ) {
+						switch(Tch.phase) {
+							case TouchPhase.Began:	// タッチ開始時
+								touchBegan = true;
+								Touched(true);
+								break;
+							
+							case TouchPhase.Moved:          // ドラッグした時
+							case TouchPhase.Stationary:     // タッチしているが指が止まった時
+								Touched(true);
+								break;
+							
+							case TouchPhase.Ended:          // タッチ終了時
+								if (touchBegan) {
+									PerformAction ();
+								}
+								touchBegan = false;
+								Touched(false);
+								break;
+							
+							default:
+								touchBegan = false;
+								Touched(false);
+								break;
+						}
+						
+						break;
+					}
+					
+					Touched(false);
+				}
+			}
+		}
+		else
+		{
+			ButtonEnabled(false);
+			Touched(false);
+		}
+	}
+	
+	private void OnMouseDown()
+	{
+		PerformAction();
+	}
+	
+	private void PerformAction()
+	{
+		PlaySound();
+		if (!IronSlaysMain.isLite)
+		{
+			if (GameCenterBinding.isPlayerAuthenticated())
+			{
+				GameCenterBinding.showLeaderboardWithTimeScopeAndLeaderboard(GameCenterLeaderboardTimeScope.AllTime, "com.albelix.armorslays.totalscore");
+			}
+			else
+			{
+				GameCenterBinding.authenticateLocalPlayer();
+			}
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class Money : MonoBehaviour {
+	public bool isCost = false;
+	
+	private StartFactory factoryScript;
+	private GUITexture[] childGUITextures;
+	
+	void Awake() {
+	}
+	
+	// Use this for initialization
+	void Start () {
+		GameObject jump = GameObject.Find("StartFactory");
+		factoryScript = jump.GetComponent("StartFactory") as StartFactory;
+		childGUITextures = GetComponentsInChildren<GUITexture>();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if (factoryScript.GetFactoryState() == StartFactory.FactoryState.ChooseRobot)
+		{
+			if (!isCost)
+			{
+				LabelEnabled(true);
+			}
+			else if (factoryScript.GetChooseRobotState() == StartFactory.ChooseRobotState.Open)
+			{
+				LabelEnabled(false);
+			}
+		}
+		else
+		{
+			LabelEnabled(false);
+		}
+	}
+	
+	public void LabelEnabled(bool enabled) {
+		foreach (GUITexture gui in childGUITextures)
+		{
+			if (gui.enabled != enabled)
+			{
+				gui.enabled = enabled;
+			}
+		}
+	}
+}
