@@ -24,7 +24,7 @@ public class Money : MonoBehaviour {
 			{
 				LabelEnabled(true);
 			}
-			else if (factoryScript.GetChooseRobotState() == StartFactory.ChooseRobotState.Open)
+			else if (factoryScript.GetChooseRobotState() == StartFactory.ChooseRobotState.Undefined)
 			{
 				LabelEnabled(false);
 			}

@@ -196,7 +196,7 @@ public class RobotSelection : MonoBehaviour
 	
 	public enum AchMapType
 	{
-		Any,
+		Undefined,
 		Jungle,
 		SeaBase,
 		FrontLine,
@@ -205,7 +205,7 @@ public class RobotSelection : MonoBehaviour
 	
 	public enum AchMethodType
 	{
-		Any,
+		Undefined,
 		Gun,
 		Sword,
 		Bomb,
@@ -214,7 +214,7 @@ public class RobotSelection : MonoBehaviour
 	
 	public enum AchTargetType
 	{
-		Any,
+		Undefined,
 		Mob,
 		Boss,
 		Count,

@@ -1075,7 +1075,7 @@ public class StartFactory : MonoBehaviour {
 			hpBarScript.SetMagnitude(bodyArmor + coreArmor);
 		}
 		if (spdBarScript) {
-			spdBarScript.SetMagnitude(bodySpeed + coreSpeed);
+			spdBarScript.SetMagnitude(bodySpeed + boosterSpeed + coreSpeed);
 		}
 		if (pwdBarScript) {
 			pwdBarScript.SetMagnitude(bodyPower + corePower);
@@ -1492,7 +1492,7 @@ public class StartFactory : MonoBehaviour {
 			hpBarScript.SetMagnitude(bodyArmor + coreArmor);
 		}
 		if (spdBarScript) {
-			spdBarScript.SetMagnitude(bodySpeed + coreSpeed);
+			spdBarScript.SetMagnitude(bodySpeed + boosterSpeed + coreSpeed);
 		}
 		if (pwdBarScript) {
 			pwdBarScript.SetMagnitude(bodyPower + corePower);
