@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AchDisplaySlot : MonoBehaviour
+{
+	public void SetAchDisplay(int id) {}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class AdjustScreen
+{
+	public static float GetGUIRatio() { return 1; }
+}

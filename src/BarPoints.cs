@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BarPoints : MonoBehaviour
+{
+	public void SetMagnitude(int magnitude) {}
+}

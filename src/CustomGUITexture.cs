@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CustomGUITexture : MonoBehaviour
+{
+	public void SetDefaultInset(Rect inset) {}
+	
+	public void Resize() {}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CustomLabel : MonoBehaviour
+{
+	protected void LabelEnabled(bool enabled) {}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DisplayBoard : MonoBehaviour
+{
+	public void SetAchItem(Texture icon, Texture desc) {}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DisplayNumbers : MonoBehaviour
+{
+	public void UpdateNumber(int number) {}
+}

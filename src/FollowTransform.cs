@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FollowTransform : MonoBehaviour
+{
+	public void SetTarget(Transform target) {}
+}

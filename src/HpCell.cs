@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HpCell : MonoBehaviour
+{
+	public void UpdateHpCellColor() {}
+}

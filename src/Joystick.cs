@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Joystick : MonoBehaviour
+{
+	public bool IsFingerDown() { return false; }
+	
+	public bool GetTouchedBegan() { return false; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Loading : MonoBehaviour
+{
+	public void SetDisplay(bool display) {}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerScores : MonoBehaviour
+{
+	public void UpdateScore() {}
+}

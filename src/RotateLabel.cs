@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RotateLabel : MonoBehaviour
+{
+	public void SetShown(bool shown) {}
+}

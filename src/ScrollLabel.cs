@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScrollLabel : MonoBehaviour
+{
+	public void SetShown(bool shown) {}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class USDLabel : MonoBehaviour
+{
+	public void setEnable(bool enabled) {}
+	
+	public void setLabel(string price) {}
+}
