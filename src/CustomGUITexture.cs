@@ -1,8 +1,20 @@
 using UnityEngine;
 
+/// <summary>
+/// Keeps a GUITexture's inset in design pixels and scales it to the screen.
+/// </summary>
 public class CustomGUITexture : MonoBehaviour
 {
-	public void SetDefaultInset(Rect inset) {}
+	private Rect defaultInset;
 	
-	public void Resize() {}
+	public void SetDefaultInset(Rect inset)
+	{
+		defaultInset = inset;
+	}
+	
+	public void Resize()
+	{
+		float ratio = AdjustScreen.GetGUIRatio();
+		guiTexture.pixelInset = new Rect(defaultInset.x * ratio, defaultInset.y * ratio, defaultInset.width * ratio, defaultInset.height * ratio);
+	}
 }

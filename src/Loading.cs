@@ -1,6 +1,17 @@
 using UnityEngine;
 
+/// <summary>
+/// A piece of the loading screen, hidden until a level load begins.
+/// </summary>
 public class Loading : MonoBehaviour
 {
-	public void SetDisplay(bool display) {}
+	void Awake()
+	{
+		guiTexture.enabled = false;
+	}
+	
+	public void SetDisplay(bool display)
+	{
+		guiTexture.enabled = display;
+	}
 }
