@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Its collider sits on a child tagged "Booster"; a mob touching it hurts the owner.
+/// </summary>
 public class Booster : MonoBehaviour
 {
 	public enum BoosterType
@@ -9,7 +12,15 @@ public class Booster : MonoBehaviour
 		TypeC,
 	};
 	
-	public void SetOwner(GameObject owner) {}
+	private GameObject owner;
 	
-	public GameObject GetOwner() { return null; }
+	public void SetOwner(GameObject owner)
+	{
+		this.owner = owner;
+	}
+	
+	public GameObject GetOwner()
+	{
+		return this.owner;
+	}
 }

@@ -1,6 +1,21 @@
 using UnityEngine;
 
+/// <summary>
+/// Keeps this object (the camera pivot) at the target's position.
+/// </summary>
 public class FollowTransform : MonoBehaviour
 {
-	public void SetTarget(Transform target) {}
+	private Transform target;
+	
+	private void Update()
+	{
+		if(this.target) {
+			transform.position = this.target.position;
+		}
+	}
+	
+	public void SetTarget(Transform target)
+	{
+		this.target = target;
+	}
 }

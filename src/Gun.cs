@@ -18,6 +18,10 @@ public class Gun : MonoBehaviour
 		DirC = 3,
 	};
 	
+	/// <summary>
+	/// The bullet prefabs come from the inspector; the numbers come from the part's
+	/// GunAttrProperty through SetGunAttrProperty.
+	/// </summary>
 	[System.Serializable]
 	public class GunProperty
 	{
@@ -27,11 +31,21 @@ public class Gun : MonoBehaviour
 		public GameObject bullet_super;
 		public int bulletNum;
 		public float angle;
+		public float coolDownInc;
+		public float coolDownUsage;
 	}
 	
 	public GunProperty gunProperty = new GunProperty();
 	
 	public GunProperty GetGunProperty() { return gunProperty; }
 	
-	public void SetGunAttrProperty(RobotSelection.GunAttrProperty attr) {}
+	public void SetGunAttrProperty(RobotSelection.GunAttrProperty attr)
+	{
+		gunProperty.power = attr.power;
+		gunProperty.freq = attr.freq;
+		gunProperty.bulletNum = attr.bulletNum;
+		gunProperty.angle = attr.angle;
+		gunProperty.coolDownInc = attr.coolDownInc;
+		gunProperty.coolDownUsage = attr.coolDownUsage;
+	}
 }

@@ -1,14 +1,24 @@
 using UnityEngine;
 
+/// <summary>
+/// A pickup (tagged "DropDownItem"): the buff it gives, its values, how long it lasts and the effect
+/// the player shows meanwhile.
+/// </summary>
 public class Item : MonoBehaviour
 {
-	public StartStage.BuffType GetBuffType() { return StartStage.BuffType.Undefined; }
+	public StartStage.BuffType buffType = StartStage.BuffType.Undefined;
+	public float buffValue;
+	public int buffValue2;
+	public float buffTime;
+	public GameObject playerBuffEffect;
 	
-	public float GetBuffValue() { return 0; }
+	public StartStage.BuffType GetBuffType() { return buffType; }
 	
-	public float GetBuffTime() { return 0; }
+	public float GetBuffValue() { return buffValue; }
 	
-	public GameObject GetPlayerBuffEffect() { return null; }
+	public float GetBuffTime() { return buffTime; }
 	
-	public int GetBuffValue2() { return 0; }
+	public GameObject GetPlayerBuffEffect() { return playerBuffEffect; }
+	
+	public int GetBuffValue2() { return buffValue2; }
 }

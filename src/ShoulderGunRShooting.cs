@@ -1,12 +1,9 @@
 using UnityEngine;
 
-public class ShoulderGunRShooting : MonoBehaviour
+/// <summary>
+/// The right shoulder gun: the same rules as the left one. It is found by its own name, so lookups of
+/// "ShoulderGunShooting" by name still find the left one.
+/// </summary>
+public class ShoulderGunRShooting : ShoulderGunShooting
 {
-	public void SetCoolDownMode(ShoulderGunShooting.CoolDownMode mode) {}
-	
-	public void FireBullet() {}
-	
-	public void SetSlot(GameObject slot) {}
-	
-	public void ChangeShoulderGun(GameObject gun) {}
 }

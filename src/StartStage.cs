@@ -367,6 +367,10 @@ public class StartStage : MonoBehaviour
 				}
 			}
 		}
+		else if(StartStage.stageState == StartStage.StageState.GameOver && Time.time > StartStage.stageTime + 3.0F)
+		{
+			SetStageState(StartStage.StageState.End);
+		}
 	}
 	
 	public void PauseGame()
@@ -559,6 +563,7 @@ public class StartStage : MonoBehaviour
 		// GameOver records the score but stays in this scene; only End and Quit return to scene 0.
 		if(StartStage.stageState == StartStage.StageState.GameOver)
 		{
+			StartStage.stageTime = Time.time;
 			bool newAutoAim = this.robotScript.GetAutoAim();
 			this.ironSlaysMainScript.UpdateScore(Player.score);
 			this.ironSlaysMainScript.UpdateStageScore(this.mapType, newAutoAim, Player.score);
