@@ -65,12 +65,7 @@ public static partial class Scenes
 			bound.AddComponent<OutOfBoundBox>();
 		}
 
-		GameObject handle = new GameObject("MobHandle");
-		GameObject marker = new GameObject("MobMarker");
-		marker.AddComponent<MeshRenderer>();
-		marker.transform.parent = handle.transform;
-		handle.AddComponent<MobHandle>();
-
+		// Each spawn point has a handle whose marker shows while the point's mob lives.
 		GameObject spawnEffect = StageEffect("SpawnEffect");
 		for (int i = 0; i < 6; ++i) {
 			GameObject point = new GameObject("SpawnPoint" + (i + 1));
@@ -79,9 +74,11 @@ public static partial class Scenes
 			point.transform.rotation = Quaternion.Euler(0, 60 * i + 180, 0);
 			SpawnPoint spawnPoint = point.AddComponent<SpawnPoint>();
 			spawnPoint.spawnEffect = spawnEffect;
-			if (i == 0) {
-				spawnPoint.mobHandle = handle;
-			}
+			spawnPoint.mobHandle = new GameObject("MobHandle" + (i + 1));
+			GameObject marker = new GameObject("MobMarker" + (i + 1));
+			marker.AddComponent<MeshRenderer>();
+			marker.transform.parent = spawnPoint.mobHandle.transform;
+			spawnPoint.mobHandle.AddComponent<MobHandle>();
 		}
 
 		GameObject waves = new GameObject("SpawnWave");
@@ -94,7 +91,7 @@ public static partial class Scenes
 		spawnWave.waves[1].numOfMob = 2 + level;
 
 		StageItem("ItemCoolDown", new Vector3(6, 0, 6), StartStage.BuffType.CoolDown, 1, 0, 10);
-		StageItem("ItemExplode", new Vector3(-6, 0, 6), StartStage.BuffType.Explode, 8, 10, 1);
+		StageItem("ItemExplode", new Vector3(-6, 0, 6), StartStage.BuffType.Explode, 12, 10, 1);
 		StageItem("ItemFirePower", new Vector3(0, 0, -7), StartStage.BuffType.FirePower, 1, 0, 10);
 
 		GameObject props = new GameObject("Props");
