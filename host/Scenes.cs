@@ -184,32 +184,32 @@ public static partial class Scenes
 		RobotSelection selection = go.AddComponent<RobotSelection>();
 
 		selection.attrBodyArray = new RobotSelection.AttrBody[] {
-			Body("Body Standard", 3, 2, 2, 0, -1),
-			Body("Body Heavy", 5, 1, 2, 5000, -1),
-			Body("Body Light", 2, 4, 3, 0, 0),
+			BodyPart("Body Standard", 3, 2, 2, 0, -1),
+			BodyPart("Body Heavy", 5, 1, 2, 5000, -1),
+			BodyPart("Body Light", 2, 4, 3, 0, 0),
 		};
 		selection.attrBoosterArray = new RobotSelection.AttrBooster[] {
-			Booster("Booster Single", 1, 1, Booster.BoosterType.TypeA, 0, -1),
-			Booster("Booster Twin", 2, 1, Booster.BoosterType.TypeB, 0, -1),
-			Booster("Booster Triple", 3, 2, Booster.BoosterType.TypeC, 2000, -1),
-			Booster("Booster Mall", 3, 3, Booster.BoosterType.TypeA, 0, 0),
+			BoosterPart("Booster Single", 1, 1, Booster.BoosterType.TypeA, 0, -1),
+			BoosterPart("Booster Twin", 2, 1, Booster.BoosterType.TypeB, 0, -1),
+			BoosterPart("Booster Triple", 3, 2, Booster.BoosterType.TypeC, 2000, -1),
+			BoosterPart("Booster Mall", 3, 3, Booster.BoosterType.TypeA, 0, 0),
 		};
 		selection.attrMainWeaponArray = new RobotSelection.AttrMainWeapon[] {
-			MainWeapon("Rifle", Gun.GunType.TypeA, RobotSelection.SwordType.ShortSword, 0),
-			MainWeapon("Blaster", Gun.GunType.TypeB, RobotSelection.SwordType.MediumSword, 0),
-			MainWeapon("Cannon", Gun.GunType.TypeC, RobotSelection.SwordType.LongSword, 3000),
+			MainWeaponPart("Rifle", Gun.GunType.TypeA, RobotSelection.SwordType.ShortSword, 0),
+			MainWeaponPart("Blaster", Gun.GunType.TypeB, RobotSelection.SwordType.MediumSword, 0),
+			MainWeaponPart("Cannon", Gun.GunType.TypeC, RobotSelection.SwordType.LongSword, 3000),
 		};
 		selection.attrSubWeaponAArray = new RobotSelection.AttrSubWeaponA[] {
-			SubWeaponA("Left Pod", Gun.GunType.TypeA, Gun.GunDir.DirA),
-			SubWeaponA("Left Missile", Gun.GunType.TypeB, Gun.GunDir.DirB),
+			SubWeaponAPart("Left Pod", Gun.GunType.TypeA, Gun.GunDir.DirA),
+			SubWeaponAPart("Left Missile", Gun.GunType.TypeB, Gun.GunDir.DirB),
 		};
 		selection.attrSubWeaponBArray = new RobotSelection.AttrSubWeaponB[] {
-			SubWeaponB("Right Pod", Gun.GunType.TypeA, Gun.GunDir.DirA),
-			SubWeaponB("Right Missile", Gun.GunType.TypeB, Gun.GunDir.DirC),
+			SubWeaponBPart("Right Pod", Gun.GunType.TypeA, Gun.GunDir.DirA),
+			SubWeaponBPart("Right Missile", Gun.GunType.TypeB, Gun.GunDir.DirC),
 		};
 		selection.attrCoreArray = new RobotSelection.AttrCore[] {
-			Core("Core Basic", 1, 1, 1, 0),
-			Core("Core Power", 1, 3, 0, 1500),
+			CorePart("Core Basic", 1, 1, 1, 0),
+			CorePart("Core Power", 1, 3, 0, 1500),
 		};
 
 		selection.bodySpecIcons = new RobotSelection.SpecIconType[] { RobotSelection.SpecIconType.NA, RobotSelection.SpecIconType.NA };
@@ -255,7 +255,7 @@ public static partial class Scenes
 		return new Texture[] { new Texture(name, 360, 100) };
 	}
 
-	private static RobotSelection.AttrBody Body(string name, int armor, int speed, int power, int buyMoney, int achievementId)
+	private static RobotSelection.AttrBody BodyPart(string name, int armor, int speed, int power, int buyMoney, int achievementId)
 	{
 		RobotSelection.AttrBody attr = new RobotSelection.AttrBody();
 		attr.textures = SlotTextures(name);
@@ -271,7 +271,7 @@ public static partial class Scenes
 		return attr;
 	}
 
-	private static RobotSelection.AttrBooster Booster(string name, int slot, int speed, Booster.BoosterType type, int buyMoney, int itemMallId)
+	private static RobotSelection.AttrBooster BoosterPart(string name, int slot, int speed, Booster.BoosterType type, int buyMoney, int itemMallId)
 	{
 		RobotSelection.AttrBooster attr = new RobotSelection.AttrBooster();
 		attr.textures = SlotTextures(name);
@@ -298,7 +298,7 @@ public static partial class Scenes
 		return gun;
 	}
 
-	private static RobotSelection.AttrMainWeapon MainWeapon(string name, Gun.GunType type, RobotSelection.SwordType sword, int buyMoney)
+	private static RobotSelection.AttrMainWeapon MainWeaponPart(string name, Gun.GunType type, RobotSelection.SwordType sword, int buyMoney)
 	{
 		RobotSelection.AttrMainWeapon attr = new RobotSelection.AttrMainWeapon();
 		attr.textures = SlotTextures(name);
@@ -316,7 +316,7 @@ public static partial class Scenes
 		return attr;
 	}
 
-	private static RobotSelection.AttrSubWeaponA SubWeaponA(string name, Gun.GunType type, Gun.GunDir dir)
+	private static RobotSelection.AttrSubWeaponA SubWeaponAPart(string name, Gun.GunType type, Gun.GunDir dir)
 	{
 		RobotSelection.AttrSubWeaponA attr = new RobotSelection.AttrSubWeaponA();
 		attr.textures = SlotTextures(name);
@@ -329,7 +329,7 @@ public static partial class Scenes
 		return attr;
 	}
 
-	private static RobotSelection.AttrSubWeaponB SubWeaponB(string name, Gun.GunType type, Gun.GunDir dir)
+	private static RobotSelection.AttrSubWeaponB SubWeaponBPart(string name, Gun.GunType type, Gun.GunDir dir)
 	{
 		RobotSelection.AttrSubWeaponB attr = new RobotSelection.AttrSubWeaponB();
 		attr.textures = SlotTextures(name);
@@ -342,7 +342,7 @@ public static partial class Scenes
 		return attr;
 	}
 
-	private static RobotSelection.AttrCore Core(string name, int armor, int power, int speed, int buyMoney)
+	private static RobotSelection.AttrCore CorePart(string name, int armor, int power, int speed, int buyMoney)
 	{
 		RobotSelection.AttrCore attr = new RobotSelection.AttrCore();
 		attr.textures = SlotTextures(name);
