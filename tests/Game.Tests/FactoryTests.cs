@@ -11,9 +11,10 @@ public class FactoryTests
 	IronSlaysMain main;
 	RobotSelection selection;
 
-	void Load(bool fromStage)
+	void Load(bool fromStage, RuntimePlatform platform = RuntimePlatform.Android)
 	{
 		Engine.Reset();
+		Engine.platform = platform;
 		PlayerPrefs.path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "factory-tests-prefs.json");
 		PlayerPrefs.DeleteAll();
 		IronSlaysMain.isGameOvered = fromStage;
@@ -394,12 +395,7 @@ public class FactoryTests
 	[Fact]
 	public void F11_GameCenterButtonsOnIPhoneOnly()
 	{
-		Engine.Reset();
-		Engine.platform = RuntimePlatform.IPhonePlayer;
-		PlayerPrefs.DeleteAll();
-		IronSlaysMain.isGameOvered = false;
-		Scenes.Register();
-		Engine.LoadLevel(0);
+		Load(false, RuntimePlatform.IPhonePlayer);
 		Engine.Run(0.5f);
 		Tap("GCShowAchievementButton");
 		Assert.True(Printed("GameCenter: show achievements"));
