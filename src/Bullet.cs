@@ -20,7 +20,7 @@ public class Bullet : MonoBehaviour
 		
 		foreach(DictionaryEntry pair in StartStage.activeMobs) {
 			GameObject mob = (GameObject)(pair.Key);
-			if(mob && mob.active && Vector3.SqrMagnitude(transform.position - mob.transform.position) < this.range * this.range) {
+			if(mob && Vector3.SqrMagnitude(transform.position - mob.transform.position) < this.range * this.range) {
 				// Dying and spawning mobs let the bullet pass.
 				Mob01 mobScript = mob.GetComponent<Mob01>();
 				if(mobScript.GetState() == Mob01.State.Attacking || mobScript.GetState() == Mob01.State.BeingHit) {

@@ -24,9 +24,6 @@ public class SpawnPoint : MonoBehaviour
 	public void Use(GameObject mobPrefab)
 	{
 		GameObject mob = Spawner.Spawn(mobPrefab, transform.position, transform.rotation) as GameObject;
-		if(!mob) {
-			return;
-		}
 		++StartStage.mobCount;
 		StartStage.AddMob(mob);
 		

@@ -18,7 +18,7 @@ public static class Spawner
 		
 		for(int i = pooled.Count - 1; i >= 0; i--) {
 			// Objects that went with their scene are dropped from the pool.
-			if(!pooled[i] || !prefabs[i]) {
+			if(!pooled[i]) {
 				pooled.RemoveAt(i);
 				prefabs.RemoveAt(i);
 			}
