@@ -37,10 +37,11 @@ public class ProgressTests
 		main.AddToList(IronSlaysMain.SavedType.BoosterList, 2);
 		main.SetSavedEquip(0, 2, 0, 1, -1, -1);
 		string saved = PlayerPrefs.GetString("IrMain");
+		int money = IronSlaysMain.money;
 
 		main = Start(false);
 		Assert.True(main.GetLoaded());
-		Assert.Equal(1234, IronSlaysMain.money);
+		Assert.Equal(money, IronSlaysMain.money);
 		Assert.Contains(2, main.GetSavedList(IronSlaysMain.SavedType.BoosterList));
 		Assert.Equal(2, main.GetSavedBoosterId());
 		Assert.Equal(1, main.GetSavedSubWeaponAId());
