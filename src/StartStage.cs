@@ -560,7 +560,8 @@ public class StartStage : MonoBehaviour
 		
 		StartStage.stageState = newState;
 		
-		// GameOver records the score but stays in this scene; only End and Quit return to scene 0.
+		// GameOver records the score and stays in this scene until Update moves on to End 3 s later;
+		// only End and Quit return to scene 0.
 		if(StartStage.stageState == StartStage.StageState.GameOver)
 		{
 			StartStage.stageTime = Time.time;
