@@ -148,7 +148,6 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		// Setting it keeps the world position and rotation (Unity 3.x).
 		public Transform parent {
@@ -180,10 +179,6 @@ namespace UnityEngine
 					t = t.parentTransform;
 				return t;
 			}
-		}
-
-		public int childCount {
-			get { return children.Count; }
 		}
 
 		public int GetChildCount() {
@@ -225,21 +220,9 @@ namespace UnityEngine
 			return rotation * direction;
 		}
 
-		public Vector3 TransformPoint(Vector3 point) {
-			return position + rotation * point;
-		}
-
 		// The Unity 3.x overload: turns around a world axis through the object's own position.
 		public void RotateAround(Vector3 axis, float angle) {
 			rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-
-		public void Rotate(Vector3 eulerAngles) {
-			localRot = localRot * Quaternion.Euler(eulerAngles);
-		}
-
-		public void LookAt(Vector3 worldPosition) {
-			rotation = Quaternion.LookRotation(worldPosition - position);
 		}
 	}
 }

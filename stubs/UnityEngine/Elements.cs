@@ -53,10 +53,7 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip { get; set; }
-		public bool isPlaying { get; private set; }
-
 		public void Play() {
-			isPlaying = true;
 		}
 	}
 
@@ -141,11 +138,6 @@ namespace UnityEngine
 				return false;
 			WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
 			return mode == WrapMode.Loop || Time.time - s.startTime < s.length;
-		}
-
-		public void Stop() {
-			foreach(AnimationState s in clips)
-				s.enabled = false;
 		}
 	}
 

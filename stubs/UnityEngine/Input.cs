@@ -13,7 +13,6 @@ namespace UnityEngine
 
 	public struct Touch {
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 		public int fingerId { get; internal set; }
 	}
@@ -38,7 +37,6 @@ namespace UnityEngine
 
 		private static HashSet<KeyCode> queuedKeys = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> downKeys = new HashSet<KeyCode>();
-		private static HashSet<KeyCode> upKeys = new HashSet<KeyCode>();
 		private static Queue<KeyValuePair<TouchEvent, Vector2>> touchEvents = new Queue<KeyValuePair<TouchEvent, Vector2>>();
 		private static bool touching;
 		private static Touch touch;
@@ -59,10 +57,6 @@ namespace UnityEngine
 			return downKeys.Contains(key);
 		}
 
-		public static bool GetKeyUp(KeyCode key) {
-			return upKeys.Contains(key);
-		}
-
 		internal static void QueueKey(KeyCode key) {
 			queuedKeys.Add(key);
 		}
@@ -81,12 +75,10 @@ namespace UnityEngine
 
 		// The input of a new frame: queued keys go down for this frame, one queued touch event applies.
 		internal static void NextFrame() {
-			upKeys = downKeys;
 			downKeys = queuedKeys;
 			queuedKeys = new HashSet<KeyCode>();
 
 			Touch t = touch;
-			t.deltaPosition = new Vector2(0, 0);
 			if(touchEvents.Count > 0)
 			{
 				KeyValuePair<TouchEvent, Vector2> e = touchEvents.Dequeue();
@@ -98,7 +90,6 @@ namespace UnityEngine
 					break;
 				case TouchEvent.Drag:
 					t.phase = TouchPhase.Moved;
-					t.deltaPosition = e.Value - t.position;
 					t.position = e.Value;
 					break;
 				default:
@@ -120,7 +111,6 @@ namespace UnityEngine
 		internal static void Reset() {
 			queuedKeys.Clear();
 			downKeys.Clear();
-			upKeys.Clear();
 			touchEvents.Clear();
 			touching = false;
 			touch = new Touch();

@@ -17,10 +17,6 @@ namespace UnityEngine
 			get { return (float)Math.Sqrt(x * x + y * y); }
 		}
 
-		public static Vector2 operator -(Vector2 a, Vector2 b) {
-			return new Vector2(a.x - b.x, a.y - b.y);
-		}
-
 		public static implicit operator Vector3(Vector2 v) {
 			return new Vector3(v.x, v.y, 0);
 		}
@@ -42,7 +38,6 @@ namespace UnityEngine
 		}
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
@@ -86,11 +81,6 @@ namespace UnityEngine
 			if(d < 1e-15f)
 				return 0;
 			return (float)(Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1, 1)) * Mathf.Rad2Deg);
-		}
-
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) {
-			t = Mathf.Clamp01(t);
-			return a + (b - a) * t;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) {
@@ -330,10 +320,6 @@ namespace UnityEngine
 			this.b = b;
 			this.a = a;
 		}
-
-		public static Color white {
-			get { return new Color(1, 1, 1, 1); }
-		}
 	}
 
 	public static class Mathf {
@@ -341,16 +327,7 @@ namespace UnityEngine
 		public const float Rad2Deg = (float)(180.0 / Math.PI);
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Max(float a, float b) { return a > b ? a : b; }
-		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 
 		public static float Clamp(float value, float min, float max) {
@@ -361,20 +338,8 @@ namespace UnityEngine
 			return value;
 		}
 
-		public static int Clamp(int value, int min, int max) {
-			if(value < min)
-				return min;
-			if(value > max)
-				return max;
-			return value;
-		}
-
 		public static float Clamp01(float value) {
 			return Clamp(value, 0f, 1f);
-		}
-
-		public static float Lerp(float a, float b, float t) {
-			return a + (b - a) * Clamp01(t);
 		}
 	}
 
@@ -386,14 +351,6 @@ namespace UnityEngine
 			if(max <= min)
 				return min;
 			return rng.Next(min, max);
-		}
-
-		public static float Range(float min, float max) {
-			return min + (float)rng.NextDouble() * (max - min);
-		}
-
-		public static float value {
-			get { return (float)rng.NextDouble(); }
 		}
 	}
 }

@@ -85,10 +85,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static bool HasKey(string key) {
-			return Values.ContainsKey(key);
-		}
-
 		public static void DeleteAll() {
 			Values.Clear();
 			Save();
