@@ -199,6 +199,9 @@ public static class Scenes
 			MainWeaponPart("Blaster", Gun.GunType.TypeB, RobotSelection.SwordType.MediumSword, 0),
 			MainWeaponPart("Cannon", Gun.GunType.TypeC, RobotSelection.SwordType.LongSword, 3000),
 		};
+		// The blaster fires three bullets 30 degrees wide.
+		selection.attrMainWeaponArray[1].gunProperty.bulletNum = 3;
+		selection.attrMainWeaponArray[1].gunProperty.angle = 30;
 		selection.attrSubWeaponAArray = new RobotSelection.AttrSubWeaponA[] {
 			SubWeaponAPart("Left Pod", Gun.GunType.TypeA, Gun.GunDir.DirA),
 			SubWeaponAPart("Left Missile", Gun.GunType.TypeB, Gun.GunDir.DirB),
@@ -501,9 +504,10 @@ public static class Scenes
 		StageGui("LoadingTitle", 0.5f, 0.5f, new Rect(-200, -40, 400, 80), true).AddComponent<Loading>();
 
 		// The arena: bounds, spawn points (one with a handle), pickups and a prop.
-		for (int i = 0; i < 4; ++i) {
+		// Two rings of four that touch neither each other nor the arena; the outer closes the inner's gaps.
+		for (int i = 0; i < 8; ++i) {
 			GameObject bound = new GameObject("OutOfBoundBox");
-			bound.transform.position = Quaternion.Euler(0, 90 * i, 0) * new Vector3(0, 0, 130);
+			bound.transform.position = Quaternion.Euler(0, 45 * i, 0) * new Vector3(0, 0, i % 2 == 0 ? 150 : 350);
 			StageCollider(bound, 100, true);
 			bound.AddComponent<OutOfBoundBox>();
 		}
@@ -539,7 +543,8 @@ public static class Scenes
 
 		GameObject props = new GameObject("Props");
 		GameObject crate = new GameObject("Crate");
-		crate.transform.position = new Vector3(7, 0, -5);
+		// A crate two units high, its collider at its middle.
+		crate.transform.position = new Vector3(7, 1, -5);
 		crate.transform.parent = props.transform;
 		crate.AddComponent<MeshRenderer>();
 		crate.AddComponent<Animation>().AddClip("broken", 1);
@@ -584,13 +589,14 @@ public static class Scenes
 		return body;
 	}
 
-	/// A booster; its collider sits on a child tagged "Booster".
+	/// A booster; its collider sits on a child tagged "Booster", low behind the back (the booster hangs
+	/// 1.4 up), so a mob coming from behind touches it before the body.
 	public static GameObject BoosterPrefab(string name)
 	{
 		GameObject booster = Engine.Prefab(name);
 		booster.AddComponent<MeshRenderer>();
 		booster.AddComponent<Booster>();
-		GameObject hit = StageBone(booster.transform, "BoosterCollider", Vector3.zero).gameObject;
+		GameObject hit = StageBone(booster.transform, "BoosterCollider", new Vector3(0, -1.4f, -0.7f)).gameObject;
 		hit.tag = "Booster";
 		StageCollider(hit, 0.8f, true);
 		return booster;

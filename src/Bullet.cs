@@ -20,7 +20,8 @@ public class Bullet : MonoBehaviour
 		
 		foreach(DictionaryEntry pair in StartStage.activeMobs) {
 			GameObject mob = (GameObject)(pair.Key);
-			if(mob && Vector3.SqrMagnitude(transform.position - mob.transform.position) < this.range * this.range) {
+			// Measured over the ground: the muzzles sit above the mob's feet.
+			if(mob && Vector3.SqrMagnitude(transform.position - new Vector3(mob.transform.position.x, transform.position.y, mob.transform.position.z)) < this.range * this.range) {
 				// Dying and spawning mobs let the bullet pass.
 				Mob01 mobScript = mob.GetComponent<Mob01>();
 				if(mobScript.GetState() == Mob01.State.Attacking || mobScript.GetState() == Mob01.State.BeingHit) {

@@ -367,10 +367,6 @@ public class StartStage : MonoBehaviour
 				}
 			}
 		}
-		else if(StartStage.stageState == StartStage.StageState.GameOver && Time.time > StartStage.stageTime + 3.0F)
-		{
-			SetStageState(StartStage.StageState.End);
-		}
 	}
 	
 	public void PauseGame()
@@ -560,11 +556,9 @@ public class StartStage : MonoBehaviour
 		
 		StartStage.stageState = newState;
 		
-		// GameOver records the score and stays in this scene until Update moves on to End 3 s later;
-		// only End and Quit return to scene 0.
+		// GameOver records the score but stays in this scene; only End and Quit return to scene 0.
 		if(StartStage.stageState == StartStage.StageState.GameOver)
 		{
-			StartStage.stageTime = Time.time;
 			bool newAutoAim = this.robotScript.GetAutoAim();
 			this.ironSlaysMainScript.UpdateScore(Player.score);
 			this.ironSlaysMainScript.UpdateStageScore(this.mapType, newAutoAim, Player.score);

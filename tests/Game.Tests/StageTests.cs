@@ -21,7 +21,7 @@ public class StageTests
 	}
 
 	// The parts chosen in the factory, then the Jungle loaded as EnterGameLevel loads it.
-	private static StartStage FromFactory(int booster, int subA, int subB, int core, bool autoAim)
+	private static StartStage FromFactory(int booster, int subA, int subB, int core, bool autoAim, int mainWeapon = 0)
 	{
 		Engine.Reset();
 		PlayerPrefs.DeleteAll();
@@ -33,6 +33,7 @@ public class StageTests
 		selection.SetSubWeaponAId(subA);
 		selection.SetSubWeaponBId(subB);
 		selection.SetCoreId(core);
+		selection.SetMainWeaponId(mainWeapon);
 		selection.SetAutoAim(autoAim);
 		Engine.LoadLevel(1);
 		Engine.Step(Frame);
@@ -77,7 +78,8 @@ public class StageTests
 		return mobs;
 	}
 
-	// Counts the bullets of each kind that appear over the given time.
+	// Counts the bullets of each kind that appear over the given time, and as "hit " + name those that
+	// vanish inside the arena: they hit a mob (the bounds lie 50 out).
 	private static Dictionary<string, int> Shots(float seconds)
 	{
 		Dictionary<string, int> shots = new Dictionary<string, int>();
@@ -92,14 +94,24 @@ public class StageTests
 				GameObject bullet = hit.transform.parent.gameObject;
 				now.Add(bullet);
 				if (!flying.Contains(bullet)) {
-					int n;
-					shots.TryGetValue(bullet.name, out n);
-					shots[bullet.name] = n + 1;
+					Add(shots, bullet.name);
+				}
+			}
+			foreach (GameObject bullet in flying) {
+				if (!now.Contains(bullet) && bullet.transform.position.magnitude < 40) {
+					Add(shots, "hit " + bullet.name);
 				}
 			}
 			flying = now;
 		}
 		return shots;
+	}
+
+	private static void Add(Dictionary<string, int> shots, string name)
+	{
+		int n;
+		shots.TryGetValue(name, out n);
+		shots[name] = n + 1;
 	}
 
 	private static int Count(Dictionary<string, int> shots, string name)
@@ -207,29 +219,31 @@ public class StageTests
 		Assert.Equal(3, Count(shots, "Left Pod Bullet"));
 		Assert.Equal(3, Count(shots, "Right Pod Bullet"));
 		Engine.Release();
-		Assert.Empty(Shots(6));
+		shots = Shots(6);
+		Assert.Equal(0, Count(shots, "Rifle Bullet") + Count(shots, "Left Pod Bullet") + Count(shots, "Right Pod Bullet"));
+		// Held again, auto-aim turns the robot to the mobs, and the pods' bullets hit them from 1.7 above their feet.
+		Engine.Touch(840, 120);
+		Dictionary<string, int> hits = Shots(10);
+		Assert.True(Count(hits, "hit Left Pod Bullet") + Count(hits, "hit Right Pod Bullet") > 0);
 	}
 
 	[Fact]
 	public void TheMainGunFiresAtItsRateAndSpreadsItsBullets()
 	{
-		Level(1);
+		// The blaster, equipped in the factory: a volley of 3 bullets 30 degrees wide every 5 s.
+		FromFactory(0, -1, -1, -1, false, 1);
 		Engine.Run(3.2f);
-		// The rifle's own property, as Shooting holds it: two volleys of 3 a second, 30 degrees wide.
-		Gun.GunProperty rifle = Robot().GetComponentsInChildren<Gun>()[0].GetGunProperty();
-		rifle.freq = 2;
-		rifle.bulletNum = 3;
-		rifle.angle = 30;
 		Engine.Touch(840, 120);
 		Assert.True(RunUntil(delegate { return GameObject.FindWithTag("Bullet"); }, 2.5f));
 		float facing = Robot().transform.eulerAngles.y;
 		List<float> yaws = new List<float>();
 		foreach (GameObject hit in GameObject.FindGameObjectsWithTag("Bullet")) {
-			yaws.Add(Mathf.RoundToInt((hit.transform.eulerAngles.y - facing + 360) % 360));
+			yaws.Add((float)Math.Round((hit.transform.eulerAngles.y - facing + 360) % 360));
 		}
 		yaws.Sort();
 		Assert.Equal(new List<float> { 0, 15, 345 }, yaws);
-		Assert.Equal(9, Count(Shots(1.75f), "Rifle Bullet"));
+		Assert.Equal(0, Count(Shots(4.8f), "Blaster Bullet"));
+		Assert.Equal(3, Count(Shots(0.4f), "Blaster Bullet"));
 	}
 
 	[Fact]
@@ -365,7 +379,11 @@ public class StageTests
 		Assert.Null(explosion.transform.parent);
 		Assert.Equal(StartStage.StageState.GameOver, stage.GetStageState());
 		int score = Player.score;
+		// The stage stays at game over until the game-over screen's button sets End.
 		Engine.Run(3.2f);
+		Assert.Equal(StartStage.StageState.GameOver, stage.GetStageState());
+		stage.SetStageState(StartStage.StageState.End);
+		Engine.Step(Frame);
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.NotNull(GameObject.Find("StartFactory"));
 		// The score and the reward of the first game over's achievement (300).
@@ -396,6 +414,30 @@ public class StageTests
 		Assert.True(nearest.gameObject.active);
 		Engine.Release();
 		Assert.True(RunUntil(delegate { return Player.lives < 2; }, 1));
+	}
+
+	[Fact]
+	public void AMobFromBehindHitsTheBoosterBeforeTheBody()
+	{
+		Level(1);
+		Engine.Run(3.2f);
+		Assert.True(RunUntil(delegate { return Mobs().Count > 0 && Mobs()[0].GetState() == Mob01.State.Attacking; }, 5));
+		Mob01 mob = Mobs()[0];
+		// Walk away from it, then stand with the back to it.
+		Walk(Robot().transform.position * 2 - mob.transform.position);
+		Engine.Run(1);
+		Engine.Release();
+		float distance = 0;
+		Assert.True(RunUntil(delegate {
+			if (Player.lives == 3) {
+				Vector3 apart = mob.transform.position - Robot().transform.position;
+				distance = new Vector3(apart.x, 0, apart.z).magnitude;
+			}
+			return Player.lives < 3;
+		}, 10));
+		// The body's reach is 1 + 0.8.
+		Assert.True(distance > 1.8f);
+		Assert.False(mob.gameObject.active);
 	}
 
 	[Fact]
@@ -512,6 +554,15 @@ public class StageTests
 	{
 		Level(1);
 		Engine.Run(3.2f);
+		// The first shot passes the mobs while they spawn and flies on to the bounds, 50 out, which park it in the pool.
+		Engine.Touch(840, 120);
+		Assert.True(RunUntil(delegate { return GameObject.FindWithTag("Bullet"); }, 2.5f));
+		GameObject bullet = GameObject.FindWithTag("Bullet").transform.parent.gameObject;
+		Engine.Release();
+		Assert.True(RunUntil(delegate { return !bullet.active; }, 3));
+		Assert.True(bullet);
+		Assert.True(bullet.transform.position.magnitude > 49);
+
 		GameObject props = GameObject.Find("Props");
 		Walk(GameObject.Find("Crate").transform.position);
 		Assert.True(RunUntil(delegate { return GameObject.Find("Crate").animation.IsPlaying("broken"); }, 5));
@@ -519,13 +570,6 @@ public class StageTests
 		Engine.Run(1.1f);
 		Assert.False(props.active);
 		Assert.Null(GameObject.Find("Crate"));
-
-		Engine.Touch(840, 120);
-		Engine.Step(Frame);
-		GameObject bullet = GameObject.FindWithTag("Bullet").transform.parent.gameObject;
-		Engine.Release();
-		Assert.True(RunUntil(delegate { return !bullet.active; }, 3));
-		Assert.True(bullet);
 
 		TrailRenderer trail = Robot().GetComponentsInChildren<TrailRenderer>()[0];
 		Engine.Touch(840, 120);
