@@ -82,6 +82,7 @@ public static class Scenes
 		achCostDesc.guiTexture.enabled = false;
 		achCostDesc.transform.parent = achCost.transform;
 		achCost.AddComponent<AchievementCost>().descLabel = achCostDesc.guiTexture;
+		achCost.AddComponent<Money>().isCost = true;
 		Gui("RotateLabel", 400, 60, 160, 40).AddComponent<RotateLabel>();
 		Gui("ScrollLabel", 760, 60, 160, 40).AddComponent<ScrollLabel>();
 		Gui("LoadingBg", 0, 0, 960, 640).AddComponent<Loading>();
@@ -415,10 +416,11 @@ public static class Scenes
 		return button;
 	}
 
-	/// A stat bar of ten points.
+	/// A stat bar of ten points, hidden off the part pages as the costs are.
 	private static void Bar(string name, float y)
 	{
 		GameObject bar = new GameObject(name);
+		bar.AddComponent<Money>().isCost = true;
 		BarPoints points = bar.AddComponent<BarPoints>();
 		points.points = new GUITexture[10];
 		for (int i = 0; i < 10; ++i) {

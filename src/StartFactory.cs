@@ -575,6 +575,7 @@ public class StartFactory : MonoBehaviour {
 	}
 	
 	public void SetFactoryState(FactoryState newState) {
+		usdLabel.setEnable(false);
 		if (newState == FactoryState.ChooseMap) {
 		}
 		else if (newState == FactoryState.Open && factoryState == FactoryState.ChooseRobot) {
@@ -666,6 +667,7 @@ public class StartFactory : MonoBehaviour {
 			chooseRobotState = state;
 			if (chooseRobotState == ChooseRobotState.Undefined) {
 				factoryStage.rotation = oriFactoryStageRotation;
+				usdLabel.setEnable(false);
 			}
 			if (chooseRobotState > ChooseRobotState.Undefined) {
 				RobotSelection.SpecIconType[] specIconTypes;

@@ -414,7 +414,11 @@ public class FactoryTests
 	[Fact]
 	public void F12_LabelsFollowTheState()
 	{
-		ChooseRobot();
+		// The title shows its logo alone: no stat bar, achievement cost or US$ price.
+		Load(false);
+		Assert.Equal(new List<string> { "TitleLogo: TitleLogo" }, Engine.ScreenLines());
+		factory.SetFactoryState(StartFactory.FactoryState.Start);
+		Engine.Run(4);
 		Assert.NotNull(Shown("ChooseRobotLabel"));
 		Assert.NotNull(Shown("ChooseRobotTitleBg"));
 		Assert.NotNull(Shown("ChooseRobotBg"));
@@ -425,9 +429,14 @@ public class FactoryTests
 		Assert.Null(Shown("ChooseRobotBg"));
 		Tap("ChooseBoosterButton");
 		Assert.NotNull(Shown("ChooseRobotBg"));
+		Select(3);
+		Assert.NotNull(Shown("USDLabel"));
 
+		// The page's bars and price go with it.
 		factory.SetFactoryState(StartFactory.FactoryState.ChooseMap);
 		Engine.Step(Frame);
+		Assert.Null(Shown("USDLabel"));
+		Assert.Equal(0, Count("HpBarPoints"));
 		Assert.Null(Shown("ChooseRobotLabel"));
 		Assert.Equal("", Number("Money"));
 		string[] mapLabels = { "ChooseMapTitle", "EarthLight", "EarthIcon", "EarthPoint", "MapLine", "MapSlot1", "MapSlot3", "MapSlotLight" };
