@@ -11,7 +11,6 @@ public class CameraRelativeControl : MonoBehaviour
 	
 	private Joystick moveJoystick;
 	private Joystick rotateJoystick;
-	private Transform cameraPivot;
 	private Transform cameraTransform;
 	private int speed;
 	private string stageState = "";
@@ -77,9 +76,9 @@ public class CameraRelativeControl : MonoBehaviour
 		this.rotateJoystick = joystick;
 	}
 	
+	// Player hands the pivot over; the view comes from SetCamTransform, so it is not kept.
 	public void SetCamPivot(Transform pivot)
 	{
-		this.cameraPivot = pivot;
 	}
 	
 	public void SetCamTransform(Transform cam)

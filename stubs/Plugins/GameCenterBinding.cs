@@ -3,8 +3,6 @@ using UnityEngine;
 
 public enum GameCenterLeaderboardTimeScope
 {
-	Today,
-	Week,
 	AllTime
 }
 

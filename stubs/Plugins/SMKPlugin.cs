@@ -1,12 +1,8 @@
-// Stand-in for the native SMK billing plugin: billing exists, every payment answers failed and validatePaid
-// answers 0; only a test's own call may set answerPaid.
+// Stand-in for the native SMK billing plugin: billing exists, every payment answers failed and validatePaid answers 0.
 using System;
 
 public static class SMKPlugin
 {
-	public static bool answerPaid;
-	private static int orders;
-
 	public class FrontPayResult
 	{
 		public string orderNo;
@@ -26,22 +22,13 @@ public static class SMKPlugin
 
 	public static void pay(string productIdentifier)
 	{
-		if (!answerPaid) {
-			IABAndroidManager.Raise(SMKPluginMsgManager.payFailedDelegateEvent, "not paid");
-			return;
-		}
-		orders++;
-		FrontPayResult result = new FrontPayResult();
-		result.orderNo = "order" + orders;
-		result.transNo = "trans" + orders;
-		result.productIdentifier = productIdentifier;
-		IABAndroidManager.Raise(SMKPluginMsgManager.paySucceededDelegateEvent, result);
+		IABAndroidManager.Raise(SMKPluginMsgManager.payFailedDelegateEvent, "not paid");
 	}
 
 	public static void validatePaid(string orderNo, string transNo, string productIdentifier)
 	{
 		if (SMKPluginMsgManager.validatePaidDelegateEvent != null) {
-			SMKPluginMsgManager.validatePaidDelegateEvent(productIdentifier, orderNo, transNo, answerPaid ? 1 : 0);
+			SMKPluginMsgManager.validatePaidDelegateEvent(productIdentifier, orderNo, transNo, 0);
 		}
 	}
 }

@@ -13,17 +13,7 @@ namespace UnityEngine
 		internal static Object Instantiate(Object original, bool placed, Vector3 position, Quaternion rotation) {
 			if(!original)
 				throw new ArgumentException("The object to instantiate is null.");
-			GameObject source = original as GameObject;
-			Component sourceComponent = original as Component;
-			if(sourceComponent != null)
-				source = sourceComponent.gameObject;
-			if(source == null)
-			{
-				Object copy = original.ShallowCopy();
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
-
+			GameObject source = (GameObject)original;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<Component> sources = new List<Component>();
 			GameObject root = CloneTree(source, null, map, sources);
@@ -50,7 +40,7 @@ namespace UnityEngine
 						Messages.UpdateState(mb);
 				}
 			}
-			return map[original];
+			return root;
 		}
 
 		private static GameObject CloneTree(GameObject source, GameObject parent, Dictionary<Object, Object> map, List<Component> sources) {

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return owner.audio; } }
 		public Collider collider { get { return owner.collider; } }
 		public Renderer renderer { get { return owner.renderer; } }
-		public Camera camera { get { return owner.camera; } }
 
 		public Component GetComponent(string type) {
 			return owner.GetComponent(type);
@@ -47,19 +46,17 @@ namespace UnityEngine
 		}
 
 		public T[] GetComponents<T>() where T : Component {
-			return owner.GetComponents<T>();
+			List<T> found = new List<T>();
+			foreach(Component c in owner.components)
+			{
+				if(c is T)
+					found.Add((T)c);
+			}
+			return found.ToArray();
 		}
 
 		public T[] GetComponentsInChildren<T>() where T : Component {
 			return owner.GetComponentsInChildren<T>();
-		}
-
-		public void SendMessage(string methodName) {
-			owner.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value) {
-			owner.SendMessage(methodName, value);
 		}
 	}
 
@@ -106,11 +103,6 @@ namespace UnityEngine
 		public Vector3 localPosition {
 			get { return localPos; }
 			set { localPos = value; }
-		}
-
-		public Quaternion localRotation {
-			get { return localRot; }
-			set { localRot = value; }
 		}
 
 		public Vector3 position {

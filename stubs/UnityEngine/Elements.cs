@@ -64,10 +64,7 @@ namespace UnityEngine
 
 	public enum WrapMode {
 		Default,
-		Once,
-		Loop,
-		PingPong,
-		ClampForever
+		Loop
 	}
 
 	[Serializable]

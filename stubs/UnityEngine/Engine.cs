@@ -18,20 +18,18 @@ namespace UnityEngine
 		private static HashSet<(Collider, Collider)> overlaps = new HashSet<(Collider, Collider)>();
 
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-		public static Action<string> output = Console.WriteLine;
 		public static List<string> printed = new List<string>();
 
 		public static void Print(string line) {
 			printed.Add(line);
-			if(output != null)
-				output(line);
+			Console.WriteLine(line);
 		}
 
 		public static void RegisterLevel(int index, Action build) {
 			levels[index] = build;
 		}
 
-		// Destroys every object at once and forgets all frame state; keeps the levels and PlayerPrefs.
+		// Destroys every object at once and forgets all frame state; keeps the levels, and PlayerPrefs in their file.
 		public static void Reset() {
 			immediateDestroys++;
 			try
@@ -63,6 +61,7 @@ namespace UnityEngine
 			Random.rng = new System.Random(0);
 			platform = RuntimePlatform.Android;
 			Application.loadedLevel = 0;
+			PlayerPrefs.values = null;
 			printed.Clear();
 		}
 

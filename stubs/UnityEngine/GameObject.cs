@@ -59,7 +59,6 @@ namespace UnityEngine
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		// Matches the component type's name, e.g. "StartFactory" or "CharacterController".
 		public Component GetComponent(string type) {
@@ -82,16 +81,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component {
 			return GetComponent(typeof(T)) as T;
-		}
-
-		public T[] GetComponents<T>() where T : Component {
-			List<T> found = new List<T>();
-			foreach(Component c in components)
-			{
-				if(c is T)
-					found.Add((T)c);
-			}
-			return found.ToArray();
 		}
 
 		// This object and all its descendants, inactive ones included.
@@ -123,31 +112,12 @@ namespace UnityEngine
 		}
 
 		// Calls the method on every script of the object.
-		public void SendMessage(string methodName) {
-			Messages.SendToObject(this, methodName, null);
-		}
-
 		public void SendMessage(string methodName, object value) {
 			Messages.SendToObject(this, methodName, new object[] { value });
 		}
 
-		// By name, or by a path "a/b/c" from a root; active scene objects only.
+		// By name; active scene objects only.
 		public static GameObject Find(string name) {
-			if(name.Contains('/'))
-			{
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string rootName = slash < 0 ? path : path.Substring(0, slash);
-				foreach(GameObject go in Engine.objects)
-				{
-					if(go.trans.parent != null || go.name != rootName || !go.InScene)
-						continue;
-					Transform t = slash < 0 ? go.trans : go.trans.Find(path.Substring(slash + 1));
-					if(t != null && t.gameObject.isActive)
-						return t.gameObject;
-				}
-				return null;
-			}
 			foreach(GameObject go in Engine.objects)
 			{
 				if(go.isActive && go.name == name && go.InScene)

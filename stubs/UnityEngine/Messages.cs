@@ -17,22 +17,14 @@ namespace UnityEngine
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			for(Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
 			{
-				MethodInfo withoutArgs = null;
 				foreach(MethodInfo m in t.GetMethods(flags))
 				{
-					if(m.Name != name)
-						continue;
-					int count = m.GetParameters().Length;
-					if(count == argCount)
+					if(m.Name == name && m.GetParameters().Length == argCount)
 					{
 						found = m;
 						break;
 					}
-					if(count == 0)
-						withoutArgs = m;
 				}
-				if(found == null)
-					found = withoutArgs;
 			}
 			cache[(type, name, argCount)] = found;
 			return found;
@@ -45,7 +37,7 @@ namespace UnityEngine
 				return;
 			try
 			{
-				m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : args, null);
+				m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
 			}
 			catch(Exception e)
 			{
@@ -122,31 +114,25 @@ namespace UnityEngine
 			}
 			if(!more)
 			{
-				c.done = true;
 				running.Remove(c);
 				return;
 			}
-			object current = c.routine.Current;
 			c.resumeFrame = Time.frameCount + 1;
 			c.resumeTime = 0;
-			c.waitFor = null;
-			WaitForSeconds wait = current as WaitForSeconds;
+			WaitForSeconds wait = c.routine.Current as WaitForSeconds;
 			if(wait != null)
 				c.resumeTime = Time.gameTime + wait.seconds;
-			c.waitFor = current as Coroutine;
 			if(!running.Contains(c))
 				running.Add(c);
 		}
 
-		// Resumes those whose wait is over: null a frame, WaitForSeconds game time, a Coroutine its end.
+		// Resumes those whose wait is over: null a frame, WaitForSeconds game time.
 		internal static void Resume() {
 			foreach(Coroutine c in running.ToArray())
 			{
 				if(!running.Contains(c))
 					continue;
 				if(Time.frameCount < c.resumeFrame || Time.gameTime + 1e-5 < c.resumeTime)
-					continue;
-				if(c.waitFor != null && !c.waitFor.done)
 					continue;
 				Advance(c);
 			}

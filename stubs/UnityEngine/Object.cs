@@ -42,10 +42,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		internal Object ShallowCopy() {
-			return (Object)MemberwiseClone();
-		}
-
 		public override string ToString() {
 			return name + " (" + GetType().FullName + ")";
 		}

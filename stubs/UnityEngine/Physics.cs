@@ -8,25 +8,13 @@ namespace UnityEngine
 		public float radius = 0.5f;
 	}
 
-	public enum CollisionFlags {
-		None = 0,
-		Sides = 1,
-		Above = 2,
-		Below = 4
-	}
-
 	public class CharacterController : Collider {
 		// Moves the transform over a flat floor at y = 0.
-		public CollisionFlags Move(Vector3 motion) {
+		public void Move(Vector3 motion) {
 			Vector3 p = transform.position + motion;
-			CollisionFlags flags = CollisionFlags.None;
 			if(p.y <= 0)
-			{
 				p.y = 0;
-				flags = CollisionFlags.Below;
-			}
 			transform.position = p;
-			return flags;
 		}
 	}
 

@@ -27,10 +27,6 @@ namespace UnityEngine
 	}
 
 	public enum RuntimePlatform {
-		OSXEditor,
-		OSXPlayer,
-		WindowsPlayer,
-		WindowsEditor,
 		IPhonePlayer,
 		Android
 	}
@@ -55,7 +51,8 @@ namespace UnityEngine
 	// Kept in a JSON file of strings, "PlayerPrefs.json" in the working folder unless path is set first.
 	public static class PlayerPrefs {
 		public static string path = "PlayerPrefs.json";
-		private static Dictionary<string, string> values;
+		// Engine.Reset drops it, so the file is read again.
+		internal static Dictionary<string, string> values;
 		private static string loadedPath;
 
 		private static Dictionary<string, string> Values {
@@ -82,11 +79,6 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) {
 			Values[key] = value;
-			Save();
-		}
-
-		public static void DeleteAll() {
-			Values.Clear();
 			Save();
 		}
 
@@ -151,10 +143,8 @@ namespace UnityEngine
 	public class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
 		internal System.Collections.IEnumerator routine;
-		internal bool done;
-		// What the routine waits for: frame and game time it may resume at, or another coroutine.
+		// The frame and game time the routine may resume at.
 		internal int resumeFrame;
 		internal double resumeTime;
-		internal Coroutine waitFor;
 	}
 }

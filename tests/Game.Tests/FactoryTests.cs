@@ -16,7 +16,7 @@ public class FactoryTests
 		Engine.Reset();
 		Engine.platform = platform;
 		PlayerPrefs.path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "factory-tests-prefs.json");
-		PlayerPrefs.DeleteAll();
+		System.IO.File.Delete(PlayerPrefs.path);
 		IronSlaysMain.isGameOvered = fromStage;
 		Scenes.Register();
 		Engine.LoadLevel(0);

@@ -9,7 +9,7 @@ public class ProgressTests
 	{
 		Engine.Reset();
 		if (clearSave) {
-			PlayerPrefs.DeleteAll();
+			System.IO.File.Delete(PlayerPrefs.path);
 		}
 		Scenes.Register();
 		Engine.LoadLevel(0);

@@ -13,7 +13,7 @@ public class StageTests
 	private static StartStage Level(int level)
 	{
 		Engine.Reset();
-		PlayerPrefs.DeleteAll();
+		System.IO.File.Delete(PlayerPrefs.path);
 		Scenes.Register();
 		Engine.LoadLevel(level);
 		Engine.Step(Frame);
@@ -24,7 +24,7 @@ public class StageTests
 	private static StartStage FromFactory(int booster, int subA, int subB, int core, bool autoAim)
 	{
 		Engine.Reset();
-		PlayerPrefs.DeleteAll();
+		System.IO.File.Delete(PlayerPrefs.path);
 		Scenes.Register();
 		Engine.LoadLevel(0);
 		Engine.Step(Frame);
@@ -225,7 +225,7 @@ public class StageTests
 		float facing = Robot().transform.eulerAngles.y;
 		List<float> yaws = new List<float>();
 		foreach (GameObject hit in GameObject.FindGameObjectsWithTag("Bullet")) {
-			yaws.Add(Mathf.RoundToInt((hit.transform.eulerAngles.y - facing + 360) % 360));
+			yaws.Add((int)Math.Round((hit.transform.eulerAngles.y - facing + 360) % 360));
 		}
 		yaws.Sort();
 		Assert.Equal(new List<float> { 0, 15, 345 }, yaws);
