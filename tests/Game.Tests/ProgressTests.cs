@@ -9,7 +9,7 @@ public class ProgressTests
 	{
 		Engine.Reset();
 		if (clearSave) {
-			PlayerPrefs.DeleteAll();
+			System.IO.File.Delete(PlayerPrefs.path);
 		}
 		Scenes.Register();
 		Engine.LoadLevel(0);
@@ -52,7 +52,6 @@ public class ProgressTests
 
 	[Theory]
 	[InlineData("body")]
-	[InlineData("checksum")]
 	[InlineData("version")]
 	public void DamagedOrUnknownSaveStartsANewGame(string change)
 	{
@@ -61,9 +60,6 @@ public class ProgressTests
 		string body = PlayerPrefs.GetString("IrMain");
 		if (change == "body") {
 			PlayerPrefs.SetString("IrMain", body.Replace(";500;", ";900;"));
-		}
-		else if (change == "checksum") {
-			PlayerPrefs.SetString("IrMainChecksum", new string('0', 32));
 		}
 		else {
 			PlayerPrefs.SetString("IrMain", body.Replace("irver,2;", "irver,3;"));

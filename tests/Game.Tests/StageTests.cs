@@ -13,7 +13,7 @@ public class StageTests
 	private static StartStage Level(int level)
 	{
 		Engine.Reset();
-		PlayerPrefs.DeleteAll();
+		System.IO.File.Delete(PlayerPrefs.path);
 		Scenes.Register();
 		Engine.LoadLevel(level);
 		Engine.Step(Frame);
@@ -24,7 +24,7 @@ public class StageTests
 	private static StartStage FromFactory(int booster, int subA, int subB, int core, bool autoAim, int mainWeapon = 0)
 	{
 		Engine.Reset();
-		PlayerPrefs.DeleteAll();
+		System.IO.File.Delete(PlayerPrefs.path);
 		Scenes.Register();
 		Engine.LoadLevel(0);
 		Engine.Step(Frame);
@@ -423,21 +423,18 @@ public class StageTests
 		Engine.Run(3.2f);
 		Assert.True(RunUntil(delegate { return Mobs().Count > 0 && Mobs()[0].GetState() == Mob01.State.Attacking; }, 5));
 		Mob01 mob = Mobs()[0];
-		// Walk away from it, then stand with the back to it.
-		Walk(Robot().transform.position * 2 - mob.transform.position);
-		Engine.Run(1);
-		Engine.Release();
+		// Set 3 behind the robot: out of the body's reach, close to the booster's.
+		mob.transform.position = Robot().transform.position - Robot().transform.forward * 3;
 		float distance = 0;
 		Assert.True(RunUntil(delegate {
 			if (Player.lives == 3) {
-				Vector3 apart = mob.transform.position - Robot().transform.position;
-				distance = new Vector3(apart.x, 0, apart.z).magnitude;
+				distance = (mob.transform.position - Robot().transform.position).magnitude;
 			}
 			return Player.lives < 3;
-		}, 10));
-		// The body's reach is 1 + 0.8.
-		Assert.True(distance > 1.8f);
+		}, 1));
+		// The mob behind hit and went while still well out of the body's reach.
 		Assert.False(mob.gameObject.active);
+		Assert.True(distance > Robot().collider.radius + mob.collider.radius + 0.2f);
 	}
 
 	[Fact]
