@@ -91,11 +91,7 @@ namespace UnityEngine
 		}
 
 		private void CollectInChildren<T>(List<T> found) where T : Component {
-			foreach(Component c in components)
-			{
-				if(c is T)
-					found.Add((T)c);
-			}
+			found.AddRange(trans.GetComponents<T>());
 			foreach(Transform child in trans.children)
 				child.gameObject.CollectInChildren(found);
 		}
