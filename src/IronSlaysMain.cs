@@ -794,8 +794,8 @@ public class IronSlaysMain : MonoBehaviour
 		// Each argument must be a member from 1 up to the last one. Any other value indexes out of
 		// range.
 		killCount[(int)mapType - 1, (int)methodType - 1, (int)targetType - 1]++;
-		// The check runs at most once per 18 seconds of kills, with fullCheck false. Unlocks
-		// happen locally, but nothing is reported to Game Center until a full check.
+		// The check runs at most once per 18 seconds of kills, with fullCheck false. Unlocks are
+		// reported to Game Center at once; progress waits for a full check.
 		if(lastCheckAchievementTime + 18f < Time.time)
 		{
 			StartCoroutine(InGameCheckAchievement());
@@ -993,7 +993,7 @@ public class IronSlaysMain : MonoBehaviour
 										UpdateMoney(achArray[i].rewardMoney);
 									}
 									DisplayAchievement(achArray[i]);
-									if(achArray[i].gameCenterAchievementIdentifier.Length > 0 && GameCenterBinding.isPlayerAuthenticated() && fullCheck)
+									if(achArray[i].gameCenterAchievementIdentifier.Length > 0 && GameCenterBinding.isPlayerAuthenticated())
 									{
 										GameCenterBinding.reportAchievement(ItemMallManager.productPrefix + achArray[i].gameCenterAchievementIdentifier, 100.0f);
 									}
@@ -1019,7 +1019,7 @@ public class IronSlaysMain : MonoBehaviour
 										UpdateMoney(achArray[i].rewardMoney);
 									}
 									DisplayAchievement(achArray[i]);
-									if(achArray[i].gameCenterAchievementIdentifier.Length > 0 && GameCenterBinding.isPlayerAuthenticated() && fullCheck)
+									if(achArray[i].gameCenterAchievementIdentifier.Length > 0 && GameCenterBinding.isPlayerAuthenticated())
 									{
 										GameCenterBinding.reportAchievement(ItemMallManager.productPrefix + achArray[i].gameCenterAchievementIdentifier, 100.0f);
 									}
@@ -1054,7 +1054,7 @@ public class IronSlaysMain : MonoBehaviour
 										UpdateMoney(achArray[i].rewardMoney);
 									}
 									DisplayAchievement(achArray[i]);
-									if(achArray[i].gameCenterAchievementIdentifier.Length > 0 && GameCenterBinding.isPlayerAuthenticated() && fullCheck)
+									if(achArray[i].gameCenterAchievementIdentifier.Length > 0 && GameCenterBinding.isPlayerAuthenticated())
 									{
 										GameCenterBinding.reportAchievement(ItemMallManager.productPrefix + achArray[i].gameCenterAchievementIdentifier, 100.0f);
 									}

@@ -610,7 +610,10 @@ public class FactoryTests
 		Assert.False(main.GetAchieved(0));
 		Assert.True(Printed("GameCenter: achievement " + ItemMallManager.productPrefix + "kill10 90%"));
 
+		// The tenth kill comes after 18 s: the in-play check unlocks it and reports it at once.
+		Engine.Run(15);
 		main.UpdateKillRecord(RobotSelection.AchMapType.Jungle, RobotSelection.AchMethodType.Sword, RobotSelection.AchTargetType.Mob);
+		Assert.True(Printed("GameCenter: achievement " + ItemMallManager.productPrefix + "kill10 100%"));
 		main.UpdateStopGame();
 		Assert.True(main.GetAchieved(0));
 		Assert.False(main.GetAchieved(1));
