@@ -152,10 +152,10 @@ public class Mob01 : MonoBehaviour
 		        }
 
                 if(!attack){
-	                // dir.y is always 0 from MoveTowards, so the vertical step here is gravity per
-	                // frame, not scaled by deltaTime.
+	                // dir.y is always 0 from MoveTowards, so the vertical step here is gravity times
+	                // deltaTime.
 	                Vector3 velocity = new Vector3(dir.x * Time.deltaTime, 
-	                		dir.y + gravity, 
+	                		(dir.y + gravity) * Time.deltaTime, 
 	                		dir.z * Time.deltaTime);
 	                
 	                cont.Move( velocity );

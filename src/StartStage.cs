@@ -26,7 +26,7 @@ public class StartStage : MonoBehaviour
 	
 	public static StageState stageState;
 	public static float stageTime;
-	public static float curTimeScale = 0;
+	public static float curTimeScale = 1;
 	
 	public bool useLocalInput;
 	public RobotSelection.AchMapType mapType;

@@ -286,6 +286,10 @@ public class StageTests
 		Engine.Run(2.5f);
 		Assert.Equal(Mob01.State.Attacking, first.GetState());
 		Assert.True(first.transform.position.magnitude < spawned.magnitude - 1);
+		// Lifted 1 off the ground, it falls at its gravity of 1 a second, not 1 a frame.
+		first.transform.position += Vector3.up;
+		Engine.Step(Frame);
+		Assert.InRange(first.transform.position.y, 0.9f, 0.99f);
 
 		Engine.Touch(840, 120);
 		Assert.True(RunUntil(delegate { return Player.score > 0; }, 20));
@@ -515,6 +519,20 @@ public class StageTests
 		Assert.Equal(0, Player.score);
 		Assert.NotNull(Robot());
 		Assert.Equal(StartStage.StageState.Loading, StartStage.stageState);
+	}
+
+	[Fact]
+	public void RestartFromGameOverWithoutAPauseStartsTheMapRunning()
+	{
+		// As at a fresh start of the game: no pause has saved a time scale yet.
+		typeof(StartStage).TypeInitializer.Invoke(null, null);
+		StartStage stage = Level(1);
+		Assert.True(RunUntil(delegate { return stage.GetStageState() == StartStage.StageState.GameOver; }, 40));
+		stage.SetStageState(StartStage.StageState.Restart);
+		stage.Restart();
+		Engine.Step(Frame);
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]
