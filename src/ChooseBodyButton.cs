@@ -67,6 +67,12 @@ public class ChooseBodyButton : CustomButtonTextures {
 						}
 						break;
 					}
+					else
+					{
+						//Miss + no finger touch
+						touchBegan = false;
+						Touched(false);
+					}
 				}
 			}
 		}

@@ -66,6 +66,12 @@ public class ChooseBoosterButton : CustomButtonTextures {
 						}
 						break;
 					}
+					else
+					{
+						//Miss + no finger touch
+						touchBegan = false;
+						Touched(false);
+					}
 				}
 			}
 		}

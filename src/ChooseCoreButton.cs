@@ -62,6 +62,11 @@ public class ChooseCoreButton : CustomButtonTextures {
 							}
 							break;
 						}
+						else
+						{
+							//Miss + no finger touch
+							touchBegan = false;
+						}
 					}
 				}
 			}

@@ -66,6 +66,12 @@ public class ChooseMainWeaponButton : CustomButtonTextures {
 						}
 						break;
 					}
+					else
+					{
+						//Miss + no finger touch
+						touchBegan = false;
+						Touched(false);
+					}
 				}
 			}
 		}

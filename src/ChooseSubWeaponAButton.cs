@@ -62,6 +62,11 @@ public class ChooseSubWeaponAButton : CustomButtonTextures {
 							}
 							break;
 						}
+						else
+						{
+							//Miss + no finger touch
+							touchBegan = false;
+						}
 					}
 				}
 			}

@@ -62,6 +62,11 @@ public class ChooseSubWeaponBButton : CustomButtonTextures {
 							}
 							break;
 						}
+						else
+						{
+							//Miss + no finger touch
+							touchBegan = false;
+						}
 					}
 				}
 			}

@@ -22,6 +22,7 @@ public class DicussButton : CustomButtonTextures {
 		else
 		{
 			Destroy(gameObject);
+			enabled = false;
 		}
 	}
 	

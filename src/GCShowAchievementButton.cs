@@ -22,6 +22,7 @@ public class GCShowAchievementButton : CustomButtonTextures {
 		else
 		{
 			Destroy(gameObject);
+			enabled = false;
 		}
 	}
 	

@@ -16,6 +16,7 @@ public class LeaderboardButton : CustomButtonTextures {
 		else
 		{
 			Object.Destroy (gameObject);
+			enabled = false;
 		}
 	}
 	

@@ -223,7 +223,7 @@ public class StartFactory : MonoBehaviour {
 			bool key_up = Input.GetKeyDown(KeyCode.UpArrow);
 			if (key_up) {
 				if (factoryState == FactoryState.ChooseRobot) {
-					if (GetBuyState() != BuyState.BuyConfirm) {
+					if (GetBuyState() != BuyState.BuyConfirm && chooseRobotState > ChooseRobotState.Undefined) {
 						SetCurSelectionId(true);
 					}
 				}
@@ -237,7 +237,7 @@ public class StartFactory : MonoBehaviour {
 			bool key_down = Input.GetKeyDown(KeyCode.DownArrow);
 			if (key_down) {
 				if (factoryState == FactoryState.ChooseRobot) {
-					if (GetBuyState() != BuyState.BuyConfirm) {
+					if (GetBuyState() != BuyState.BuyConfirm && chooseRobotState > ChooseRobotState.Undefined) {
 						SetCurSelectionId(false);
 					}
 				}
@@ -275,7 +275,7 @@ public class StartFactory : MonoBehaviour {
 									lastTouchPos = touch.position;
 									found = true;
 								}
-								else if (fingerId >= 0 && index == fingerId){
+								else if (fingerId >= 0 && touch.fingerId == fingerId){
 									if (touch.phase == TouchPhase.Moved) {
 										if (Mathf.Abs(touch.position.y - lastTouchPos.y) > scrollLength) {
 											if (touch.position.y - lastTouchPos.y > 0) {
@@ -317,7 +317,7 @@ public class StartFactory : MonoBehaviour {
 							lastTouchPos = touch.position;
 							found2 = true;
 						}
-						else if (fingerId >= 0 && index == fingerId) {
+						else if (fingerId >= 0 && touch.fingerId == fingerId) {
 							if (touch.phase == TouchPhase.Moved) {
 								float degree = 5;
 								
@@ -362,7 +362,7 @@ public class StartFactory : MonoBehaviour {
 							lastTouchPos = touch.position;
 							found = true;
 						}
-						else if (fingerId >= 0 && index == fingerId) {
+						else if (fingerId >= 0 && touch.fingerId == fingerId) {
 							if (touch.phase == TouchPhase.Moved) {
 								if (Mathf.Abs(touch.position.y - lastTouchPos.y) > scrollLength) {
 									if (touch.position.y - lastTouchPos.y > 0) {
@@ -399,7 +399,7 @@ public class StartFactory : MonoBehaviour {
 							lastTouchPos = touch.position;
 							found = true;
 						}
-						else if (fingerId >= 0 && index == fingerId){
+						else if (fingerId >= 0 && touch.fingerId == fingerId){
 							if (touch.phase == TouchPhase.Moved) {
 								if (Mathf.Abs(touch.position.x - lastTouchPos.x) > 100) {
 									if (touch.position.x - lastTouchPos.x > 0) {
@@ -1004,17 +1004,17 @@ public class StartFactory : MonoBehaviour {
 	}
 	
 	public void Display() {
-		int bodyId = (curSelectionId > 0 && chooseRobotState == ChooseRobotState.Body ? curSelectionId : selectScript.GetBodyId());
+		int bodyId = (curSelectionId >= 0 && chooseRobotState == ChooseRobotState.Body ? curSelectionId : selectScript.GetBodyId());
 		
-		int boosterId = (curSelectionId > 0 && chooseRobotState == ChooseRobotState.Booster ? curSelectionId : selectScript.GetBoosterId());
+		int boosterId = (curSelectionId >= 0 && chooseRobotState == ChooseRobotState.Booster ? curSelectionId : selectScript.GetBoosterId());
 
-		int weaponId = (curSelectionId > 0 && chooseRobotState == ChooseRobotState.MainWeapon ? curSelectionId : selectScript.GetMainWeaponId());
+		int weaponId = (curSelectionId >= 0 && chooseRobotState == ChooseRobotState.MainWeapon ? curSelectionId : selectScript.GetMainWeaponId());
 		
-		int weaponAId = (curSelectionId > 0 && chooseRobotState == ChooseRobotState.SubWeaponA ? curSelectionId : selectScript.GetSubWeaponAId());
+		int weaponAId = (curSelectionId >= 0 && chooseRobotState == ChooseRobotState.SubWeaponA ? curSelectionId : selectScript.GetSubWeaponAId());
 		
-		int weaponBId = (curSelectionId > 0 && chooseRobotState == ChooseRobotState.SubWeaponB ? curSelectionId : selectScript.GetSubWeaponBId());
+		int weaponBId = (curSelectionId >= 0 && chooseRobotState == ChooseRobotState.SubWeaponB ? curSelectionId : selectScript.GetSubWeaponBId());
 		
-		int coreId = (curSelectionId > 0 && chooseRobotState == ChooseRobotState.Core ? curSelectionId : selectScript.GetCoreId());
+		int coreId = (curSelectionId >= 0 && chooseRobotState == ChooseRobotState.Core ? curSelectionId : selectScript.GetCoreId());
 		
 		int bodyArmor = 0;
 		int bodyPower = 0;

@@ -212,6 +212,12 @@ public class FactoryTests
 		Assert.Equal(0, factory.GetCurSelectionId());
 		// Equipped parts stay on the robot.
 		Assert.Equal(0, selection.GetBoosterId());
+		// With the second part equipped, the preview wears the first when it is selected.
+		Press(KeyCode.UpArrow);
+		Tap("EquipButton");
+		OpenPage("ChooseBoosterButton");
+		Press(KeyCode.DownArrow);
+		Assert.NotNull(GameObject.Find("Booster Single(Clone)"));
 	}
 
 	[Fact]
@@ -404,6 +410,7 @@ public class FactoryTests
 		Assert.True(Printed("OpenURL: "));
 
 		Load(false);
+		Assert.False(Printed("NullReferenceException"));
 		Engine.Step(Frame);
 		Assert.Null(GameObject.Find("GCShowAchievementButton"));
 		Assert.Null(GameObject.Find("LeaderboardButton"));
