@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The factory (level 0) as host/Scenes.cs builds it: jobs F1-F12, P3 and P4, then the rules they rest on.
+// The factory (level 0) as host/Scenes.cs builds it: its jobs, achievements and leaderboards, then the rules they rest on.
 public class FactoryTests
 {
 	const float Frame = 1 / 30f;

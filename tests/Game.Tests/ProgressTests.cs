@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// P1 and P2: IronSlaysMain's save, load and money, as level 0 joins it.
+// IronSlaysMain's save, load and money, as level 0 joins it.
 public class ProgressTests
 {
 	private static IronSlaysMain Start(bool clearSave)

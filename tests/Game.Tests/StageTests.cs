@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The stage (levels 1-3): jobs S1-S8 and the rules under them, driven by the sticks, pause and frames.
+// The stage (levels 1-3): its jobs and the rules under them, driven by the sticks, pause and frames.
 public class StageTests
 {
 	private const float Frame = 1 / 30f;
