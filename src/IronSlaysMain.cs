@@ -813,7 +813,7 @@ public class IronSlaysMain : MonoBehaviour
 		if(!isLite && GameCenterBinding.isPlayerAuthenticated())
 		{
 			// Total money is reported as the total-score leaderboard entry.
-			GameCenterBinding.reportScore((long)money, leaderboardIdentifiers[0]);
+			GameCenterBinding.reportScore(money, leaderboardIdentifiers[0]);
 		}
 		CheckAchievement(true);
 		SaveGame();
@@ -823,7 +823,7 @@ public class IronSlaysMain : MonoBehaviour
 	{
 		if(!isLite && GameCenterBinding.isPlayerAuthenticated())
 		{
-			GameCenterBinding.reportScore((long)money, leaderboardIdentifiers[0]);
+			GameCenterBinding.reportScore(money, leaderboardIdentifiers[0]);
 		}
 		CheckAchievement(true);
 		SaveGame();
@@ -875,7 +875,7 @@ public class IronSlaysMain : MonoBehaviour
 			Debug.Log("update stageScore: " + tagName + " [" + score.ToString() + "]");
 			if(!isLite && GameCenterBinding.isPlayerAuthenticated())
 			{
-				GameCenterBinding.reportScore((long)score, tagName);
+				GameCenterBinding.reportScore(score, tagName);
 			}
 		}
 	}
@@ -969,11 +969,11 @@ public class IronSlaysMain : MonoBehaviour
 											// An Undefined map, method or target matches every
 											// index on that axis, so the count sums over the whole
 											// axis.
-											if((int)achArray[i].map == (int)RobotSelection.AchMapType.Undefined || (achArray[i].map == RobotSelection.AchMapType.Jungle && j + 1 == (int)RobotSelection.AchMapType.Jungle || achArray[i].map == RobotSelection.AchMapType.SeaBase && j + 1 == (int)RobotSelection.AchMapType.SeaBase || achArray[i].map == RobotSelection.AchMapType.FrontLine && j + 1 == (int)RobotSelection.AchMapType.FrontLine))
+											if(achArray[i].map == RobotSelection.AchMapType.Undefined || (achArray[i].map == RobotSelection.AchMapType.Jungle && j + 1 == (int)RobotSelection.AchMapType.Jungle || achArray[i].map == RobotSelection.AchMapType.SeaBase && j + 1 == (int)RobotSelection.AchMapType.SeaBase || achArray[i].map == RobotSelection.AchMapType.FrontLine && j + 1 == (int)RobotSelection.AchMapType.FrontLine))
 											{
-												if((int)achArray[i].method == (int)RobotSelection.AchMethodType.Undefined || (achArray[i].method == RobotSelection.AchMethodType.Gun && k + 1 == (int)RobotSelection.AchMethodType.Gun || achArray[i].method == RobotSelection.AchMethodType.Sword && k + 1 == (int)RobotSelection.AchMethodType.Sword || achArray[i].method == RobotSelection.AchMethodType.Bomb && k + 1 == (int)RobotSelection.AchMethodType.Bomb))
+												if(achArray[i].method == RobotSelection.AchMethodType.Undefined || (achArray[i].method == RobotSelection.AchMethodType.Gun && k + 1 == (int)RobotSelection.AchMethodType.Gun || achArray[i].method == RobotSelection.AchMethodType.Sword && k + 1 == (int)RobotSelection.AchMethodType.Sword || achArray[i].method == RobotSelection.AchMethodType.Bomb && k + 1 == (int)RobotSelection.AchMethodType.Bomb))
 												{
-													if((int)achArray[i].target == (int)RobotSelection.AchTargetType.Undefined || (achArray[i].target == RobotSelection.AchTargetType.Mob && l + 1 == (int)RobotSelection.AchTargetType.Mob || achArray[i].target == RobotSelection.AchTargetType.Boss && l + 1 == (int)RobotSelection.AchTargetType.Boss))
+													if(achArray[i].target == RobotSelection.AchTargetType.Undefined || (achArray[i].target == RobotSelection.AchTargetType.Mob && l + 1 == (int)RobotSelection.AchTargetType.Mob || achArray[i].target == RobotSelection.AchTargetType.Boss && l + 1 == (int)RobotSelection.AchTargetType.Boss))
 													{
 														killings += killCount[j, k, l];
 													}
@@ -1002,7 +1002,7 @@ public class IronSlaysMain : MonoBehaviour
 								{
 									// Progress percentage, e.g. 20 kills toward a counter of 50
 									// reports 40.0. The counter > 0 test guards the division.
-									float percent = (float)killings * 100.0f / (float)achArray[i].counter;
+									float percent = killings * 100.0f / achArray[i].counter;
 									if(GameCenterBinding.isPlayerAuthenticated() && fullCheck)
 									{
 										GameCenterBinding.reportAchievement(ItemMallManager.productPrefix + achArray[i].gameCenterAchievementIdentifier, percent);
@@ -1026,7 +1026,7 @@ public class IronSlaysMain : MonoBehaviour
 								}
 								else if(achArray[i].gameCenterAchievementIdentifier.Length > 0 && achArray[i].counter > 0 && gameOverCount > 0)
 								{
-									float percent = (float)gameOverCount * 100.0f / (float)achArray[i].counter;
+									float percent = gameOverCount * 100.0f / achArray[i].counter;
 									if(GameCenterBinding.isPlayerAuthenticated() && fullCheck)
 									{
 										GameCenterBinding.reportAchievement(ItemMallManager.productPrefix + achArray[i].gameCenterAchievementIdentifier, percent);
@@ -1061,7 +1061,7 @@ public class IronSlaysMain : MonoBehaviour
 								}
 								else if(achArray[i].gameCenterAchievementIdentifier.Length > 0 && achArray[i].counter > 0 && itemmallCount > 0)
 								{
-									float percent = (float)itemmallCount * 100.0f / (float)achArray[i].counter;
+									float percent = itemmallCount * 100.0f / achArray[i].counter;
 									if(GameCenterBinding.isPlayerAuthenticated() && fullCheck)
 									{
 										GameCenterBinding.reportAchievement(ItemMallManager.productPrefix + achArray[i].gameCenterAchievementIdentifier, percent);

@@ -196,7 +196,7 @@ public class Player : MonoBehaviour {
     	}
     	    	
     	// Do we still have buffs?
-        if((int)buff > -1 && Time.time > buffStartTime + curBuffTime){
+        if(buff > StartStage.BuffType.Undefined && Time.time > buffStartTime + curBuffTime){
             	SetBuff( StartStage.BuffType.Undefined, 0, 0, null, 0 );
         }
     }
@@ -212,7 +212,7 @@ public class Player : MonoBehaviour {
 			GameObject effectObj = gainItem.GetPlayerBuffEffect();
 			int addBuff2 = gainItem.GetBuffValue2();
 			Destroy(other.gameObject);
-			if((int)addBuff > -1 && addBuffValue != 0 && effectObj){
+			if(addBuff > StartStage.BuffType.Undefined && addBuffValue != 0 && effectObj){
 				SetBuff(addBuff, addBuffValue, addBuffTime, effectObj, addBuff2);
 			}
     	}
@@ -228,7 +228,7 @@ public class Player : MonoBehaviour {
 			GameObject effectObj = gainItem.GetPlayerBuffEffect();
 			int addBuff2 = gainItem.GetBuffValue2();
 			Destroy(hit.gameObject);
-			if((int)addBuff > -1 && addBuffValue != 0 && effectObj){
+			if(addBuff > StartStage.BuffType.Undefined && addBuffValue != 0 && effectObj){
 				SetBuff(addBuff, addBuffValue, addBuffTime, effectObj, addBuff2);
 			}
 		}
@@ -237,9 +237,9 @@ public class Player : MonoBehaviour {
     
     public void SetBuff(StartStage.BuffType type, float buffValue, float buffTime, GameObject buffEffect, int buffValue2){
 
-        // Leaving buff 0 puts both shoulder guns back in Active cooldown mode. Buff 0 below sets
+        // Leaving CoolDown puts both shoulder guns back in Active cooldown mode. CoolDown below sets
         // them to Full.
-        if((int)buff == 0 ){
+        if(buff == StartStage.BuffType.CoolDown){
         	ShoulderGunRShooting gunScr =  (ShoulderGunRShooting)gameObject.GetComponent("ShoulderGunRShooting");
             if(gunScr) gunScr.SetCoolDownMode(ShoulderGunShooting.CoolDownMode.Active);
             
@@ -256,11 +256,11 @@ public class Player : MonoBehaviour {
         
         buff = type;
         
-        if((int)buff > -1){
+        if(buff > StartStage.BuffType.Undefined){
 
             buffStartTime = Time.time;
             
-            if( (int)buff == 0){
+            if(buff == StartStage.BuffType.CoolDown){
                 ShoulderGunRShooting rgunScr =  (ShoulderGunRShooting)gameObject.GetComponent("ShoulderGunRShooting");
                 if(rgunScr) rgunScr.SetCoolDownMode(ShoulderGunShooting.CoolDownMode.Full);
 

@@ -720,8 +720,8 @@ public class StartFactory : MonoBehaviour {
 						selectionArray0[i0].slotTextures = attr.textures;
 						selectionArray0[i0].subTitleTexture = attr.subTitleTexture;
 						selectionArray0[i0].displayObject = attr.displayBody;
-						selectionArray0[i0].type1 = (int)0;
-						selectionArray0[i0].type2 = (int)0;
+						selectionArray0[i0].type1 = 0;
+						selectionArray0[i0].type2 = 0;
 						++i0;
 					}
 					selectionArray = selectionArray0;
@@ -734,7 +734,7 @@ public class StartFactory : MonoBehaviour {
 						selectionArray1[i1].slotTextures = attr.textures;
 						selectionArray1[i1].subTitleTexture = attr.subTitleTexture;
 						selectionArray1[i1].displayObject = attr.booster;
-						selectionArray1[i1].type1 = (int)attr.slot;
+						selectionArray1[i1].type1 = attr.slot;
 						selectionArray1[i1].type2 = (int)attr.type + 1;
 						++i1;
 					}
@@ -966,7 +966,7 @@ public class StartFactory : MonoBehaviour {
 		int mapTypeId = (int)mapType;
 		
 		if (next) {
-			if (mapTypeId < 2) {
+			if (mapTypeId < (int)ChooseMapType.FrontLine) {
 				mapTypeId++;
 			}
 			else {
@@ -978,7 +978,7 @@ public class StartFactory : MonoBehaviour {
 				mapTypeId--;
 			}
 			else {
-				mapTypeId = 2;
+				mapTypeId = (int)ChooseMapType.FrontLine;
 			}
 		}
 		SetMapType((ChooseMapType)mapTypeId);

@@ -608,7 +608,7 @@ public class StartStage : MonoBehaviour
 			
 			DontDestroyOnLoad(this.robotSelection);
 			//go to a specific scene
-			if(this.mapType > 0 && (int)this.mapType < 4)
+			if(this.mapType > RobotSelection.AchMapType.Undefined && this.mapType < RobotSelection.AchMapType.Count)
 			{
 				Application.LoadLevel((int)this.mapType);
 			}
