@@ -204,15 +204,13 @@ public class StartFactory : MonoBehaviour {
 		else if (factoryState == FactoryState.ChooseRobot || factoryState == FactoryState.ChooseMap) {
 			
 			if (factoryState == FactoryState.ChooseRobot) {
-				bool key_left = Input.GetKey(KeyCode.LeftArrow);
-				if (key_left) {
+				if (Input.GetKey(KeyCode.LeftArrow)) {
 					RotateStage(true, 0.1f, 1);
 					if (rotateScript) {
 						rotateScript.SetShown(false);
 					}
 				}
-				bool key_right = Input.GetKey(KeyCode.RightArrow);
-				if (key_right) {
+				if (Input.GetKey(KeyCode.RightArrow)) {
 					RotateStage(false, 0.1f, 1);
 					if (rotateScript) {
 						rotateScript.SetShown(false);
@@ -220,8 +218,7 @@ public class StartFactory : MonoBehaviour {
 				}
 			}
 			
-			bool key_up = Input.GetKeyDown(KeyCode.UpArrow);
-			if (key_up) {
+			if (Input.GetKeyDown(KeyCode.UpArrow)) {
 				if (factoryState == FactoryState.ChooseRobot) {
 					if (GetBuyState() != BuyState.BuyConfirm && chooseRobotState > ChooseRobotState.Undefined) {
 						SetCurSelectionId(true);
@@ -234,8 +231,7 @@ public class StartFactory : MonoBehaviour {
 					scrollScript.SetShown(false);
 				}
 			}
-			bool key_down = Input.GetKeyDown(KeyCode.DownArrow);
-			if (key_down) {
+			if (Input.GetKeyDown(KeyCode.DownArrow)) {
 				if (factoryState == FactoryState.ChooseRobot) {
 					if (GetBuyState() != BuyState.BuyConfirm && chooseRobotState > ChooseRobotState.Undefined) {
 						SetCurSelectionId(false);
@@ -250,12 +246,10 @@ public class StartFactory : MonoBehaviour {
 			}
 		}
 		else if (factoryState == FactoryState.Achievement) {
-			bool key_left = Input.GetKeyDown(KeyCode.LeftArrow);
-			if (key_left) {
+			if (Input.GetKeyDown(KeyCode.LeftArrow)) {
 				SetCurAchDisplayId(true);
 			}
-			bool key_right = Input.GetKeyDown(KeyCode.RightArrow);
-			if (key_right) {
+			if (Input.GetKeyDown(KeyCode.RightArrow)) {
 				SetCurAchDisplayId(false);
 			}
 		}
@@ -320,8 +314,6 @@ public class StartFactory : MonoBehaviour {
 						else if (fingerId >= 0 && touch.fingerId == fingerId) {
 							if (touch.phase == TouchPhase.Moved) {
 								float degree = 5;
-								
-								degree = 5;
 								
 								if (Mathf.Abs(touch.position.x - lastTouchPos.x) >= degree) {
 									if (touch.position.x - lastTouchPos.x > 0) {
@@ -714,84 +706,78 @@ public class StartFactory : MonoBehaviour {
 				switch (chooseRobotState) {
 				case ChooseRobotState.Body:
 					RobotSelection.AttrBody[] attrBodies = selectScript.GetAttrBodies();
-					SelectionArray[] selectionArray0 = new SelectionArray[attrBodies.Length];
+					selectionArray = new SelectionArray[attrBodies.Length];
 					int i0 = 0;
 					foreach (RobotSelection.AttrBody attr in attrBodies) {
-						selectionArray0[i0].slotTextures = attr.textures;
-						selectionArray0[i0].subTitleTexture = attr.subTitleTexture;
-						selectionArray0[i0].displayObject = attr.displayBody;
-						selectionArray0[i0].type1 = 0;
-						selectionArray0[i0].type2 = 0;
+						selectionArray[i0].slotTextures = attr.textures;
+						selectionArray[i0].subTitleTexture = attr.subTitleTexture;
+						selectionArray[i0].displayObject = attr.displayBody;
+						selectionArray[i0].type1 = 0;
+						selectionArray[i0].type2 = 0;
 						++i0;
 					}
-					selectionArray = selectionArray0;
 					break;
 				case ChooseRobotState.Booster:
 					RobotSelection.AttrBooster[] attrBoosters = selectScript.GetAttrBoosters();
-					SelectionArray[] selectionArray1 = new SelectionArray[attrBoosters.Length];
+					selectionArray = new SelectionArray[attrBoosters.Length];
 					int i1 = 0;
 					foreach (RobotSelection.AttrBooster attr in attrBoosters) {
-						selectionArray1[i1].slotTextures = attr.textures;
-						selectionArray1[i1].subTitleTexture = attr.subTitleTexture;
-						selectionArray1[i1].displayObject = attr.booster;
-						selectionArray1[i1].type1 = attr.slot;
-						selectionArray1[i1].type2 = (int)attr.type + 1;
+						selectionArray[i1].slotTextures = attr.textures;
+						selectionArray[i1].subTitleTexture = attr.subTitleTexture;
+						selectionArray[i1].displayObject = attr.booster;
+						selectionArray[i1].type1 = attr.slot;
+						selectionArray[i1].type2 = (int)attr.type + 1;
 						++i1;
 					}
-					selectionArray = selectionArray1;
 					break;
 				case ChooseRobotState.MainWeapon:
 					RobotSelection.AttrMainWeapon[] attrMainWeapons = selectScript.GetAttrMainWeapons();
-					SelectionArray[] selectionArray2 = new SelectionArray[attrMainWeapons.Length];
+					selectionArray = new SelectionArray[attrMainWeapons.Length];
 					int i2 = 0;
 					foreach (RobotSelection.AttrMainWeapon attr in attrMainWeapons) {
-						selectionArray2[i2].slotTextures = attr.textures;
-						selectionArray2[i2].subTitleTexture = attr.subTitleTexture;
-						selectionArray2[i2].displayObject = attr.gun; // possible null
-						selectionArray2[i2].type1 = (int)attr.type1;
-						selectionArray2[i2].type2 = (int)attr.type2;
+						selectionArray[i2].slotTextures = attr.textures;
+						selectionArray[i2].subTitleTexture = attr.subTitleTexture;
+						selectionArray[i2].displayObject = attr.gun; // possible null
+						selectionArray[i2].type1 = (int)attr.type1;
+						selectionArray[i2].type2 = (int)attr.type2;
 						++i2;
 					}
-					selectionArray = selectionArray2;
 					break;
 				case ChooseRobotState.SubWeaponA:
 					RobotSelection.AttrSubWeaponA[] attrSubWeaponAs = selectScript.GetAttrSubWeaponAs();
-					SelectionArray[] selectionArray3 = new SelectionArray[attrSubWeaponAs.Length];
+					selectionArray = new SelectionArray[attrSubWeaponAs.Length];
 					int i3 = 0;
 					foreach (RobotSelection.AttrSubWeaponA attr in attrSubWeaponAs) {
-						selectionArray3[i3].slotTextures = attr.textures;
-						selectionArray3[i3].subTitleTexture = attr.subTitleTexture;
-						selectionArray3[i3].displayObject = attr.subWeapon; // possible null
-						selectionArray3[i3].type1 = (int)attr.type1;
-						selectionArray3[i3].type2 = (int)attr.type2;
+						selectionArray[i3].slotTextures = attr.textures;
+						selectionArray[i3].subTitleTexture = attr.subTitleTexture;
+						selectionArray[i3].displayObject = attr.subWeapon; // possible null
+						selectionArray[i3].type1 = (int)attr.type1;
+						selectionArray[i3].type2 = (int)attr.type2;
 						++i3;
 					}
-					selectionArray = selectionArray3;
 					break;
 				case ChooseRobotState.SubWeaponB:
 					RobotSelection.AttrSubWeaponB[] attrSubWeaponBs = selectScript.GetAttrSubWeaponBs();
-					SelectionArray[] selectionArray4 = new SelectionArray[attrSubWeaponBs.Length];
+					selectionArray = new SelectionArray[attrSubWeaponBs.Length];
 					int i4 = 0;
 					foreach (RobotSelection.AttrSubWeaponB attr in attrSubWeaponBs) {
-						selectionArray4[i4].slotTextures = attr.textures;
-						selectionArray4[i4].subTitleTexture = attr.subTitleTexture;
-						selectionArray4[i4].displayObject = attr.subWeapon;  // possible null
-						selectionArray4[i4].type1 = (int)attr.type1;
-						selectionArray4[i4].type2 = (int)attr.type2;
+						selectionArray[i4].slotTextures = attr.textures;
+						selectionArray[i4].subTitleTexture = attr.subTitleTexture;
+						selectionArray[i4].displayObject = attr.subWeapon;  // possible null
+						selectionArray[i4].type1 = (int)attr.type1;
+						selectionArray[i4].type2 = (int)attr.type2;
 						++i4;
 					}
-					selectionArray = selectionArray4;
 					break;
 				case ChooseRobotState.Core:
 					RobotSelection.AttrCore[] attrCores = selectScript.GetAttrCores();
-					SelectionArray[] selectionArray5 = new SelectionArray[attrCores.Length];
+					selectionArray = new SelectionArray[attrCores.Length];
 					int i5 = 0;
 					foreach (RobotSelection.AttrCore attr in attrCores) {
-						selectionArray5[i5].slotTextures = attr.textures;
-						selectionArray5[i5].subTitleTexture = attr.subTitleTexture;
+						selectionArray[i5].slotTextures = attr.textures;
+						selectionArray[i5].subTitleTexture = attr.subTitleTexture;
 						++i5;
 					}
-					selectionArray = selectionArray5;
 					break;
 				default:
 					break;
@@ -1110,7 +1096,7 @@ public class StartFactory : MonoBehaviour {
 	}
 
 	public bool IsDifferentSelection() {
-		return ((GetCurSelectionId() == GetRobotSelectionCurId()) ? ((GetCurSelectionId() == -1 && IsEnabled(GetCurSelectionId())) ? true : false) : true);
+		return ((GetCurSelectionId() == GetRobotSelectionCurId()) ? (GetCurSelectionId() == -1 && IsEnabled(GetCurSelectionId())) : true);
 	}
 	
 	public bool IsBuyItem(int id) {
