@@ -19,11 +19,11 @@ public class BuyYesButton : CustomButtonTextures {
 	
 	// Update is called once per frame
 	void Update () {
-		// Same visibility rule as the cancel button, plus canBuy, so Yes stays hidden for items
+		// Same visibility rule as the cancel button, plus CanBuy, so Yes stays hidden for items
 		// that cannot be bought.
 		if(factoryScript.GetFactoryState() == StartFactory.FactoryState.ChooseRobot &&
 			factoryScript.GetChooseRobotState() != StartFactory.ChooseRobotState.Body &&
-			factoryScript.GetBuyState() == StartFactory.BuyState.BuyConfirm && canBuy())
+			factoryScript.GetBuyState() == StartFactory.BuyState.BuyConfirm && CanBuy())
 		{
 			ButtonEnabled(true);
 			
@@ -104,10 +104,10 @@ public class BuyYesButton : CustomButtonTextures {
 	/// True only for ids that IsBuyItem or IsItemmallItem accepts; any other id hides the Yes
 	/// button.
 	/// </summary>
-	private bool canBuy()
+	private bool CanBuy()
 	{
-		int item_id = factoryScript.GetCurSelectionId();
-		if(factoryScript.IsBuyItem(item_id) || factoryScript.IsItemmallItem(item_id))
+		int itemId = factoryScript.GetCurSelectionId();
+		if(factoryScript.IsBuyItem(itemId) || factoryScript.IsItemmallItem(itemId))
 		{
 			return true;
 		}

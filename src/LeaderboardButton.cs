@@ -8,8 +8,8 @@ public class LeaderboardButton : CustomButtonTextures {
 	void Start () {
 		if (Application.platform == RuntimePlatform.IPhonePlayer && !IronSlaysMain.isLite)
 		{
-			GameObject jump = GameObject.Find("StartFactory");
-			factoryScript = jump.GetComponent("StartFactory") as StartFactory;
+			GameObject factoryObject = GameObject.Find("StartFactory");
+			factoryScript = factoryObject.GetComponent("StartFactory") as StartFactory;
 			gui = GetComponent<GUITexture>();
 			touchBegan = false;
 		}
@@ -25,13 +25,13 @@ public class LeaderboardButton : CustomButtonTextures {
 			factoryScript.GetFactoryState() == StartFactory.FactoryState.Open)
 		{
 			ButtonEnabled(true);
-			int tcount = Input.touchCount;
-			if(tcount == 1){
-				for(int i=0; i<tcount; i++){
-					Touch Tch = Input.GetTouch(i);
+			int count = Input.touchCount;
+			if(count == 1){
+				for(int i=0; i<count; i++){
+					Touch touch = Input.GetTouch(i);
 					// タップした座標にオブジェクトがあるかどうか調べる
-					if( gui.HitTest(Tch.position, Camera.main) ) {
-						switch(Tch.phase) {
+					if( gui.HitTest(touch.position, Camera.main) ) {
+						switch(touch.phase) {
 							case TouchPhase.Began:	// タッチ開始時
 								touchBegan = true;
 								Touched(true);

@@ -7,8 +7,8 @@ public class MapLine : CustomLabel {
 	private StartFactory factoryScript;
 	
 	void Start () {
-		GameObject jump = GameObject.Find("StartFactory");
-		factoryScript = jump.GetComponent("StartFactory") as StartFactory;
+		GameObject factoryObject = GameObject.Find("StartFactory");
+		factoryScript = factoryObject.GetComponent("StartFactory") as StartFactory;
 	}
 	
 	void Update () {

@@ -14,8 +14,8 @@ public class MapSlot : CustomLabel {
 	}
 	
 	void Start() {
-		GameObject jump = GameObject.Find("StartFactory");
-		factoryScript = jump.GetComponent("StartFactory") as StartFactory;
+		GameObject factoryObject = GameObject.Find("StartFactory");
+		factoryScript = factoryObject.GetComponent("StartFactory") as StartFactory;
 	}
 
 	void Update () {

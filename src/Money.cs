@@ -11,8 +11,8 @@ public class Money : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		GameObject jump = GameObject.Find("StartFactory");
-		factoryScript = jump.GetComponent("StartFactory") as StartFactory;
+		GameObject factoryObject = GameObject.Find("StartFactory");
+		factoryScript = factoryObject.GetComponent("StartFactory") as StartFactory;
 		childGUITextures = GetComponentsInChildren<GUITexture>();
 	}
 	

@@ -731,10 +731,10 @@ public class RobotSelection : MonoBehaviour
 		public int id;
 		public IronSlaysMain.SavedType state;
 		public int itemId;
-		public SpecialItem(int num, IronSlaysMain.SavedType robotState, int item) {
-			id = num;
-			state = robotState;
-			itemId = item;
+		public SpecialItem(int sId, IronSlaysMain.SavedType sState, int sItemId) {
+			id = sId;
+			state = sState;
+			itemId = sItemId;
 		}
 	}
 }

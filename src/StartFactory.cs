@@ -106,7 +106,7 @@ public class StartFactory : MonoBehaviour {
 	private ChooseMapType mapType;
 	private BarPoints hpBarScript;
 	private BarPoints spdBarScript;
-	private BarPoints pwdBarScript;
+	private BarPoints powBarScript;
 	private USDLabel usdLabel;
 	private DisplayNumbers costScript;
 	private DisplayNumbers moneyScript;
@@ -136,9 +136,9 @@ public class StartFactory : MonoBehaviour {
 		if (goSpdBarPoints) {
 			spdBarScript = goSpdBarPoints.GetComponent("BarPoints") as BarPoints;
 		}
-		GameObject goPwdBarPoints = GameObject.Find("PowerBarPoints");
-		if (goPwdBarPoints) {
-			pwdBarScript = goPwdBarPoints.GetComponent("BarPoints") as BarPoints;
+		GameObject goPowBarPoints = GameObject.Find("PowerBarPoints");
+		if (goPowBarPoints) {
+			powBarScript = goPowBarPoints.GetComponent("BarPoints") as BarPoints;
 		}
 		
 		usdLabel = GameObject.Find("USDLabel").GetComponent<USDLabel>();
@@ -449,12 +449,12 @@ public class StartFactory : MonoBehaviour {
 			}
 			
 			if (player) {
-				Transform TRBip001 = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
+				Transform TRSpine = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
 				Transform TRBoosterModel = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Z Booster");
 				
 				booster = Instantiate(newBooster, TRBoosterModel.position, TRBoosterModel.rotation) as GameObject;
 				
-				booster.transform.parent = TRBip001;
+				booster.transform.parent = TRSpine;
 			}
 		}
 	}
@@ -467,12 +467,12 @@ public class StartFactory : MonoBehaviour {
 			}
 			
 			if (player) {
-				Transform TRBip001 = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand");
+				Transform TRRightHand = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand");
 				Transform TRWeaponModel = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/GunTip01");
 				
-				mainWeapon = Instantiate(newMainWeapon, TRBip001.position, TRWeaponModel.rotation) as GameObject;
+				mainWeapon = Instantiate(newMainWeapon, TRRightHand.position, TRWeaponModel.rotation) as GameObject;
 				
-				mainWeapon.transform.parent = TRBip001;
+				mainWeapon.transform.parent = TRRightHand;
 				
 				// find FIRE and erase its renderer
 				Transform fire = mainWeapon.transform.FindChild("Fire");
@@ -491,11 +491,11 @@ public class StartFactory : MonoBehaviour {
 			}
 			
 			if (player) {
-				Transform TRBip001 = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm");
+				Transform TRLeftForearm = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm");
 				
-				sword = Instantiate(newSword, TRBip001.position, TRBip001.rotation) as GameObject;
+				sword = Instantiate(newSword, TRLeftForearm.position, TRLeftForearm.rotation) as GameObject;
 				
-				sword.transform.parent = TRBip001;
+				sword.transform.parent = TRLeftForearm;
 			}
 		}
 	}
@@ -508,12 +508,12 @@ public class StartFactory : MonoBehaviour {
 			}
 			
 			if (player) {
-				Transform TRBip001 = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
+				Transform TRSpine = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
 				Transform TRWeaponModel = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/ShouldergunL");
 				
 				subWeaponA = Instantiate(newSubWeaponA, TRWeaponModel.position, TRWeaponModel.rotation) as GameObject;
 				
-				subWeaponA.transform.parent = TRBip001;
+				subWeaponA.transform.parent = TRSpine;
 				
 				// find FIRE and erase its renderer
 				Transform fire = subWeaponA.transform.FindChild("GunFire");
@@ -532,12 +532,12 @@ public class StartFactory : MonoBehaviour {
 			}
 			
 			if (player) {
-				Transform TRBip001 = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
+				Transform TRSpine = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
 				Transform TRWeaponModel = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/ShouldergunR");
 				
 				subWeaponB = Instantiate(newSubWeaponB, TRWeaponModel.position, TRWeaponModel.rotation) as GameObject;
 				
-				subWeaponB.transform.parent = TRBip001;
+				subWeaponB.transform.parent = TRSpine;
 				
 				// find FIRE and erase its renderer
 				Transform fire = subWeaponB.transform.FindChild("GunFire");
@@ -1065,8 +1065,8 @@ public class StartFactory : MonoBehaviour {
 		if (spdBarScript) {
 			spdBarScript.SetMagnitude(bodySpeed + boosterSpeed + coreSpeed);
 		}
-		if (pwdBarScript) {
-			pwdBarScript.SetMagnitude(bodyPower + corePower);
+		if (powBarScript) {
+			powBarScript.SetMagnitude(bodyPower + corePower);
 		}
 	}
 	
@@ -1482,8 +1482,8 @@ public class StartFactory : MonoBehaviour {
 		if (spdBarScript) {
 			spdBarScript.SetMagnitude(bodySpeed + boosterSpeed + coreSpeed);
 		}
-		if (pwdBarScript) {
-			pwdBarScript.SetMagnitude(bodyPower + corePower);
+		if (powBarScript) {
+			powBarScript.SetMagnitude(bodyPower + corePower);
 		}
 	}
 	
