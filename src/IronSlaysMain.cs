@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Collections;
-using System.Collections. Generic;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
 
@@ -75,12 +75,12 @@ public class IronSlaysMain : MonoBehaviour
 		
 		// The object survives scene loads, so money and counters carry across stages.
 		DontDestroyOnLoad(gameObject);
-		// Each enum's last member is the dimension size, and values are indexed as value - 1. The
-		// members counted must therefore run from 1 up to that last member.
-		int machines = (int)RobotSelection.AchMapType.FrontLine;
+		// Each enum's last member before Count is the dimension size, and values are indexed as
+		// value - 1. The members counted must therefore run from 1 up to that member.
+		int maps = (int)RobotSelection.AchMapType.FrontLine;
 		int methods = (int)RobotSelection.AchMethodType.Bomb;
 		int targets = (int)RobotSelection.AchTargetType.Boss;
-		killCount = new int[machines, methods, targets];
+		killCount = new int[maps, methods, targets];
 		
 		// With loadData false, any stored save is overwritten by a new game.
 		if(loadData == true && LoadGame() == true)
@@ -155,7 +155,7 @@ public class IronSlaysMain : MonoBehaviour
 	/// save header, so a save keeps verifying only while its version's branch stays unchanged. A
 	/// new format needs a new SAVE_VERSION and a new branch, not an edit.
 	/// </summary>
-	private byte[] generateHmackey(int saveVersion)
+	private byte[] GenerateHmacKey(int saveVersion)
 	{
 		byte[] key = new byte[64];
 		key[0] = 0x00;key[1] = 0x00;key[2] = 0x00;key[3] = 0x00;key[4] = 0x00;key[5] = 0x00;key[6] = 0x00;key[7] = 0x00;
@@ -212,7 +212,7 @@ public class IronSlaysMain : MonoBehaviour
 		sb.Append(SAVE_VERSION);
 		sb.Append(";");
 		
-		byte[] key = generateHmackey(SAVE_VERSION);
+		byte[] key = GenerateHmacKey(SAVE_VERSION);
 		sb.Append(gameUid);
 		sb.Append(";");
 		sb.Append(money);
@@ -275,23 +275,23 @@ public class IronSlaysMain : MonoBehaviour
 			return false;
 		}
 		
-		char[] HEAD_DELIMITOR = ";".ToCharArray();
-		char[] DELIMITOR = ",".ToCharArray();
+		char[] HEAD_DELIMITER = ";".ToCharArray();
+		char[] DELIMITER = ",".ToCharArray();
 		// This limit must stay at or above the field count SaveGame writes: version, uid, money,
 		// one per map, game-over count and item-mall count. Past the limit, the last token would
 		// hold the rest of the body.
-		string[] tokens = saveBody.Split(HEAD_DELIMITOR, 14);
+		string[] tokens = saveBody.Split(HEAD_DELIMITER, 14);
 		int p = 0;
 		string[] args;
 		
-		int machines = (int)RobotSelection.AchMapType.FrontLine;
+		int maps = (int)RobotSelection.AchMapType.FrontLine;
 		int methods = (int)RobotSelection.AchMethodType.Bomb;
 		int targets = (int)RobotSelection.AchTargetType.Boss;
 		
 		int saveVer = 0;
 		Guid loadUid = Guid.Empty;
 		int loadMoney = 0;
-		int[,,] loadKillCount = new int[machines, methods, targets];
+		int[,,] loadKillCount = new int[maps, methods, targets];
 		int loadGameOverCount = 0;
 		int loadItemmallCount = 0;
 		
@@ -300,7 +300,7 @@ public class IronSlaysMain : MonoBehaviour
 		try
 		{
 			if(p >= tokens.Length) {throw new IndexOutOfRangeException("missing version");}
-			args = tokens[p].Split(DELIMITOR);
+			args = tokens[p].Split(DELIMITER);
 			if(args.Length < 2){throw new IndexOutOfRangeException("incomplete version");}
 			int.TryParse(args[1], out saveVer);
 			// Versions outside 1..SAVE_VERSION are rejected before hashing. Awake then starts a
@@ -310,7 +310,7 @@ public class IronSlaysMain : MonoBehaviour
 				return false;
 			}
 			p++;
-			byte[] key = generateHmackey(saveVer);
+			byte[] key = GenerateHmacKey(saveVer);
 			HMACMD5 hmac = new HMACMD5(key);
 			ASCIIEncoding ascii = new ASCIIEncoding();
 			// The hash covers the whole body, header included, and uses the key for the version
@@ -338,7 +338,7 @@ public class IronSlaysMain : MonoBehaviour
 			for(int i = 0; i < (int)RobotSelection.AchMapType.FrontLine; i ++)
 			{
 				if(p >= tokens.Length) {throw new IndexOutOfRangeException("missing " + ((RobotSelection.AchMapType)i).ToString() + " record");}
-				args = tokens[p].Split(DELIMITOR);
+				args = tokens[p].Split(DELIMITER);
 				if(args.Length < 6) {throw new IndexOutOfRangeException("miss " + ((RobotSelection.AchMapType)i).ToString() + " killing record");}
 				int tmpcount = 0;
 				int.TryParse(args[0], out tmpcount);
@@ -362,27 +362,27 @@ public class IronSlaysMain : MonoBehaviour
 			if(p >= tokens.Length) {throw new IndexOutOfRangeException("missing itemmallCount");}
 			int.TryParse(tokens[p], out loadItemmallCount);
 		}
-		catch(IndexOutOfRangeException lfioore)
+		catch(IndexOutOfRangeException e)
 		{
-			if(!string.IsNullOrEmpty(lfioore.Message))
+			if(!string.IsNullOrEmpty(e.Message))
 			{
-				Debug.Log("loadgame fail IndexOutOfRangeException:" + lfioore.Message);
+				Debug.Log("loadgame fail IndexOutOfRangeException:" + e.Message);
 			}
 			else
 			{
-				Debug.Log ("loadgame fail IndexOutOfRangeException2:" + lfioore.ToString());
+				Debug.Log ("loadgame fail IndexOutOfRangeException2:" + e.ToString());
 			}
 			return false;
 		}
-		catch(Exception lfe)
+		catch(Exception e)
 		{
-			if(!string.IsNullOrEmpty(lfe.Message))
+			if(!string.IsNullOrEmpty(e.Message))
 			{
-				Debug.Log ("loadgame fail Exception:" + lfe.Message);
+				Debug.Log ("loadgame fail Exception:" + e.Message);
 			}
 			else
 			{
-				Debug.Log ("loadgame fail Exception2:" + lfe.ToString());
+				Debug.Log ("loadgame fail Exception2:" + e.ToString());
 			}
 			return false;
 		}
@@ -416,9 +416,9 @@ public class IronSlaysMain : MonoBehaviour
 			return false;
 		}
 		
-		char[] HEAD_DELIMITOR = ";".ToCharArray();
-		char[] DELIMITOR = ",".ToCharArray();
-		string[] tokens = saveBody.Split(HEAD_DELIMITOR, 9);
+		char[] HEAD_DELIMITER = ";".ToCharArray();
+		char[] DELIMITER = ",".ToCharArray();
+		string[] tokens = saveBody.Split(HEAD_DELIMITER, 9);
 		int p = 0;
 		string[] args;
 		int saveVer = 0;
@@ -426,7 +426,7 @@ public class IronSlaysMain : MonoBehaviour
 		try
 		{
 			if(p >= tokens.Length) {throw new IndexOutOfRangeException("missing version");}
-			args = tokens[p].Split(DELIMITOR);
+			args = tokens[p].Split(DELIMITER);
 			if(args.Length < 2){throw new IndexOutOfRangeException("incomplete version");}
 			int.TryParse(args[1], out saveVer);
 			// An out-of-range version is only logged here. The checksum test below still decides
@@ -436,7 +436,7 @@ public class IronSlaysMain : MonoBehaviour
 				Debug.Log ("loadgame fail incompatible version : " + saveVer);
 			}
 			p++;
-			byte[] key = generateHmackey(saveVer);
+			byte[] key = GenerateHmacKey(saveVer);
 			HMACMD5 hmac = new HMACMD5(key);
 			ASCIIEncoding ascii = new ASCIIEncoding();
 			byte[] hash = hmac.ComputeHash(ascii.GetBytes(saveBody));
@@ -456,7 +456,7 @@ public class IronSlaysMain : MonoBehaviour
 			}
 			else if(tokens[p].Length > 0)
 			{
-				args = tokens[p].Split(DELIMITOR);
+				args = tokens[p].Split(DELIMITER);
 				foreach(string arg in args)
 				{
 					int lid = -1;
@@ -475,7 +475,7 @@ public class IronSlaysMain : MonoBehaviour
 			}
 			else if(tokens[p].Length > 0)
 			{
-				args = tokens[p].Split(DELIMITOR);
+				args = tokens[p].Split(DELIMITER);
 				foreach(string arg in args)
 				{
 					int lid = -1;
@@ -493,7 +493,7 @@ public class IronSlaysMain : MonoBehaviour
 			}
 			else if(tokens[p].Length > 0)
 			{
-				args = tokens[p].Split(DELIMITOR);
+				args = tokens[p].Split(DELIMITER);
 				foreach(string arg in args)
 				{
 					int lid = -1;
@@ -511,7 +511,7 @@ public class IronSlaysMain : MonoBehaviour
 			}
 			else if(tokens[p].Length > 0)
 			{
-				args = tokens[p].Split(DELIMITOR);
+				args = tokens[p].Split(DELIMITER);
 				foreach(string arg in args)
 				{
 					int lid = -1;
@@ -529,7 +529,7 @@ public class IronSlaysMain : MonoBehaviour
 			}
 			else if(tokens[p].Length > 0)
 			{
-				args = tokens[p].Split(DELIMITOR);
+				args = tokens[p].Split(DELIMITER);
 				foreach(string arg in args)
 				{
 					int lid = -1;
@@ -547,7 +547,7 @@ public class IronSlaysMain : MonoBehaviour
 			}
 			else if(tokens[p].Length > 0)
 			{
-				args = tokens[p].Split(DELIMITOR);
+				args = tokens[p].Split(DELIMITER);
 				foreach(string arg in args)
 				{
 					int lid = -1;
@@ -565,7 +565,7 @@ public class IronSlaysMain : MonoBehaviour
 			}
 			else if(tokens[p].Length > 0)
 			{
-				args = tokens[p].Split(DELIMITOR);
+				args = tokens[p].Split(DELIMITER);
 				foreach(string arg in args)
 				{
 					int aid = -1;
@@ -586,7 +586,7 @@ public class IronSlaysMain : MonoBehaviour
 				// Position in this section fixes the slot: 0 body, 1 booster, 2 main weapon, 3 sub
 				// weapon A, 4 sub weapon B, 5 core. A negative entry keeps the field's current
 				// value, which starts at -1 for the sub weapons and core.
-				args = tokens[p].Split(DELIMITOR);
+				args = tokens[p].Split(DELIMITER);
 				GameObject robotSelect = GameObject.FindWithTag("RobotSelection");
 				// The equip IDs are read only when the RobotSelection object is in the scene.
 				// Otherwise the fields keep their defaults.
@@ -632,26 +632,26 @@ public class IronSlaysMain : MonoBehaviour
 				}
 			}
 		}
-		catch(IndexOutOfRangeException lfioore)
+		catch(IndexOutOfRangeException e)
 		{
-			if(!string.IsNullOrEmpty(lfioore.Message))
+			if(!string.IsNullOrEmpty(e.Message))
 			{
-				Debug.Log ("load items fail IndexOutOfRangeException:" + lfioore.Message);
+				Debug.Log ("load items fail IndexOutOfRangeException:" + e.Message);
 			}
 			else
 			{
-				Debug.Log ("load items fail IndexOutOfRangeException2:" + lfioore.ToString());
+				Debug.Log ("load items fail IndexOutOfRangeException2:" + e.ToString());
 			}
 		}
-		catch(Exception lfe)
+		catch(Exception e)
 		{
-			if(!string.IsNullOrEmpty(lfe.Message))
+			if(!string.IsNullOrEmpty(e.Message))
 			{
-				Debug.Log ("load items fail Exception:" + lfe.Message);
+				Debug.Log ("load items fail Exception:" + e.Message);
 			}
 			else
 			{
-				Debug.Log ("load items fail Exception2:" + lfe.ToString());
+				Debug.Log ("load items fail Exception2:" + e.ToString());
 			}
 		}
 		// Parse failures are logged and still return true. Sections read before the failure stay
@@ -666,7 +666,7 @@ public class IronSlaysMain : MonoBehaviour
 		sb.Append(SAVE_VERSION);
 		sb.Append(";");
 		
-		byte[] key = generateHmackey(SAVE_VERSION);
+		byte[] key = GenerateHmacKey(SAVE_VERSION);
 		
 		// Sorting makes the same set of IDs always produce the same text and the same checksum.
 		bodySavedList.Sort();
