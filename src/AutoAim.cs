@@ -8,7 +8,7 @@ public class AutoAim : MonoBehaviour
 {
 	private GameObject target;
 	
-	public void FindClosetTarget()
+	public void FindClosestTarget()
 	{
 		this.target = null;
 		float closest = 0;

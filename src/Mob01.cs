@@ -30,7 +30,7 @@ public class Mob01 : MonoBehaviour
     
     private Collider[] colliders;
     
-    private GameObject[] childs;
+    private GameObject[] children;
     private GameObject mobHandle;
     
     private int orgLives;
@@ -55,11 +55,11 @@ public class Mob01 : MonoBehaviour
     // Use this for initialization
     void Awake () {
     	
-    	int childsNum = transform.GetChildCount();
-    	childs = new GameObject[childsNum];
+    	int childCount = transform.GetChildCount();
+    	children = new GameObject[childCount];
     	
-    	for(int i = 0; i < childsNum; i++){
-    		childs[i] = transform.GetChild(i).gameObject;
+    	for(int i = 0; i < childCount; i++){
+    		children[i] = transform.GetChild(i).gameObject;
     	}
         colliders = GetComponents<Collider>();
         // OnEnable restores lives from this value each time a pooled mob is reused.
@@ -75,7 +75,7 @@ public class Mob01 : MonoBehaviour
         lastCheckedTime = 0f;
         animation.CrossFade("run");
         player = GameObject.FindGameObjectWithTag("Player");
-        GetPlayerSwordAttackRange();
+        UpdatePlayerSwordAttackRange();
         cont = GetComponent("CharacterController")as CharacterController;
         animation.CrossFade("run");
         
@@ -140,18 +140,18 @@ public class Mob01 : MonoBehaviour
 
             }
             else if(state == State.Attacking){
-            	bool attack = true;
+            	bool hold = true;
             	
             	if(playerScript){              
 		            // The mob only advances while the player is Normal or Invincible. In any other
 		            // player state it stays put under gravity.
 		            if(playerScript.GetState() == Player.State.Normal ||
 		            	playerScript.GetState() == Player.State.Invincible){
-		                attack = false;
+		                hold = false;
 		            }
 		        }
 
-                if(!attack){
+                if(!hold){
 	                // dir.y is always 0 from MoveTowards, so the vertical step here is gravity times
 	                // deltaTime.
 	                Vector3 velocity = new Vector3(dir.x * Time.deltaTime, 
@@ -177,7 +177,7 @@ public class Mob01 : MonoBehaviour
         }else{
             // Keeps looking for the player every frame until one exists.
             player = GameObject.FindGameObjectWithTag("Player");
-            GetPlayerSwordAttackRange();
+            UpdatePlayerSwordAttackRange();
         }
     }
 
@@ -405,7 +405,7 @@ public class Mob01 : MonoBehaviour
         animation.wrapMode = WrapMode.Loop;
         animation.CrossFade("run");
         player = GameObject.FindGameObjectWithTag("Player");
-        GetPlayerSwordAttackRange();
+        UpdatePlayerSwordAttackRange();
     }
     
     void OnDisable(){
@@ -429,7 +429,7 @@ public class Mob01 : MonoBehaviour
     /// <summary>
     /// Also caches playerScript, which Update uses to decide whether to move.
     /// </summary>
-    void GetPlayerSwordAttackRange(){
+    void UpdatePlayerSwordAttackRange(){
     	if(player){              
             playerScript = player.GetComponent("Player") as Player;
             

@@ -5,16 +5,16 @@ using UnityEngine;
 /// </summary>
 public class MobHandle : MonoBehaviour {
 	
-	GameObject[] childs;
+	GameObject[] children;
 	
 	void Awake(){
 		
-		int childsNum = transform.GetChildCount();
-		if(childsNum>0){
-    		childs = new GameObject[childsNum];
+		int childCount = transform.GetChildCount();
+		if(childCount>0){
+    		children = new GameObject[childCount];
     		
-    		for(int i = 0; i < childsNum; i++){
-    			childs[i] = transform.GetChild(i).gameObject;
+    		for(int i = 0; i < childCount; i++){
+    			children[i] = transform.GetChild(i).gameObject;
     		}
     	}
 	}
@@ -29,11 +29,11 @@ public class MobHandle : MonoBehaviour {
 	}
 
 	void OnEnable(){
-		// childs stays null when there were no children at Awake.
-		if(childs == null){
+		// children stays null when there were no children at Awake.
+		if(children == null){
 			return;
 		}
-		foreach(GameObject mob in childs){
+		foreach(GameObject mob in children){
 			if(mob){
 				mob.active = true;
 			}
@@ -41,10 +41,10 @@ public class MobHandle : MonoBehaviour {
 	}
 	
 	void OnDisable(){
-		if(childs == null){
+		if(children == null){
 			return;
 		}
-		foreach(GameObject mob in childs){
+		foreach(GameObject mob in children){
 			if(mob){
 				mob.active = false;
 			}

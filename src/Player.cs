@@ -210,10 +210,10 @@ public class Player : MonoBehaviour {
 			float addBuffValue = gainItem.GetBuffValue();
 			float addBuffTime = gainItem.GetBuffTime();
 			GameObject effectObj = gainItem.GetPlayerBuffEffect();
-			int addBuff2 = gainItem.GetBuffValue2();
+			int addBuffValue2 = gainItem.GetBuffValue2();
 			Destroy(other.gameObject);
 			if(addBuff > StartStage.BuffType.Undefined && addBuffValue != 0 && effectObj){
-				SetBuff(addBuff, addBuffValue, addBuffTime, effectObj, addBuff2);
+				SetBuff(addBuff, addBuffValue, addBuffTime, effectObj, addBuffValue2);
 			}
     	}
     }
@@ -226,10 +226,10 @@ public class Player : MonoBehaviour {
 			float addBuffValue = gainItem.GetBuffValue();
 			float addBuffTime = gainItem.GetBuffTime();
 			GameObject effectObj = gainItem.GetPlayerBuffEffect();
-			int addBuff2 = gainItem.GetBuffValue2();
+			int addBuffValue2 = gainItem.GetBuffValue2();
 			Destroy(hit.gameObject);
 			if(addBuff > StartStage.BuffType.Undefined && addBuffValue != 0 && effectObj){
-				SetBuff(addBuff, addBuffValue, addBuffTime, effectObj, addBuff2);
+				SetBuff(addBuff, addBuffValue, addBuffTime, effectObj, addBuffValue2);
 			}
 		}
     }
@@ -240,8 +240,8 @@ public class Player : MonoBehaviour {
         // Leaving CoolDown puts both shoulder guns back in Active cooldown mode. CoolDown below sets
         // them to Full.
         if(buff == StartStage.BuffType.CoolDown){
-        	ShoulderGunRShooting gunScr =  (ShoulderGunRShooting)gameObject.GetComponent("ShoulderGunRShooting");
-            if(gunScr) gunScr.SetCoolDownMode(ShoulderGunShooting.CoolDownMode.Active);
+        	ShoulderGunRShooting rgunScr =  (ShoulderGunRShooting)gameObject.GetComponent("ShoulderGunRShooting");
+            if(rgunScr) rgunScr.SetCoolDownMode(ShoulderGunShooting.CoolDownMode.Active);
             
             ShoulderGunShooting lgunScr =  (ShoulderGunShooting)gameObject.GetComponent("ShoulderGunShooting");
             if(lgunScr) lgunScr.SetCoolDownMode(ShoulderGunShooting.CoolDownMode.Active);

@@ -45,12 +45,12 @@ public class Shooting : MonoBehaviour {
 		if (GetTouched()) {
 			bool isWield = false;
 			if (autoAimScript) {
-				autoAimScript.FindClosetTarget();
-				float t = playerScript.GetSwordAttackRange();
-				float m = autoAimScript.GetSqrMagnitude(transform.position);
-				// m is a squared distance and is compared directly with the attack range value. A
-				// negative m or a range of zero or less skips the sword.
-				if (t > 0 && m >= 0 && m <= t) {
+				autoAimScript.FindClosestTarget();
+				float range = playerScript.GetSwordAttackRange();
+				float sqrDist = autoAimScript.GetSqrMagnitude(transform.position);
+				// sqrDist is a squared distance and is compared directly with the attack range value.
+				// A negative sqrDist or a range of zero or less skips the sword.
+				if (range > 0 && sqrDist >= 0 && sqrDist <= range) {
 					if (wielding && wielding.enabled) {
 						wielding.SetCanWield(true);
 						isWield = wielding.ManualWield();
@@ -89,8 +89,8 @@ public class Shooting : MonoBehaviour {
 	}
 	
 	private void SpawnBullet(GameObject bulletPrefab, Vector3 position, Quaternion rotation) {
-		GameObject t = (GameObject)Spawner.Spawn(bulletPrefab, position, rotation);
-		Bullet b = (t.GetComponent("Bullet") as Bullet);
+		GameObject bulletObject = (GameObject)Spawner.Spawn(bulletPrefab, position, rotation);
+		Bullet b = (bulletObject.GetComponent("Bullet") as Bullet);
 		b.SetPlayer(gameObject);
 		// Bullet power is gun power plus player power, for example 10 + 5 = 15.
 		b.SetPower(curGunProperty.power+playerScript.GetPower());
@@ -107,7 +107,7 @@ public class Shooting : MonoBehaviour {
 				gunFire.renderer.enabled = true;
 				lastFireTime = Time.time;
 			}
-			Transform t = gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/GunTip01");
+			Transform gunTip = gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/GunTip01");
 			
 			GameObject bullet;
 			if (playerScript.GetBuff() == StartStage.BuffType.FirePower)
@@ -122,12 +122,12 @@ public class Shooting : MonoBehaviour {
 					// example, an angle of 30 with 3 bullets gives yaw offsets of -15, 0 and 15.
 					// The bulletNum > 1 guard keeps the divisor from being zero.
 					offset.eulerAngles = new Vector3(0, -0.5f * curGunProperty.angle + curGunProperty.angle / (curGunProperty.bulletNum-1) * i, 0);
-					Quaternion spawnRotation = offset * t.rotation;
+					Quaternion spawnRotation = offset * gunTip.rotation;
 					SpawnBullet(bullet, gunFire.transform.position, spawnRotation);
 				}
 			}
 			else if (curGunProperty.bulletNum == 1) {
-				SpawnBullet(bullet, gunFire.transform.position, t.rotation);
+				SpawnBullet(bullet, gunFire.transform.position, gunTip.rotation);
 			}
 			else {
 				// With bulletNum of 0 or less, nothing spawns, but lastShotTime is still updated.

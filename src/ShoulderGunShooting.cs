@@ -69,8 +69,8 @@ public class ShoulderGunShooting : MonoBehaviour
 			if(this.curGunProperty.bulletNum > 1) {
 				offset.eulerAngles = new Vector3(0, -0.5f * this.curGunProperty.angle + this.curGunProperty.angle / (this.curGunProperty.bulletNum - 1) * i, 0);
 			}
-			GameObject t = (GameObject)Spawner.Spawn(bullet, this.gunFire.transform.position, offset * aim);
-			Bullet b = t.GetComponent("Bullet") as Bullet;
+			GameObject bulletObject = (GameObject)Spawner.Spawn(bullet, this.gunFire.transform.position, offset * aim);
+			Bullet b = bulletObject.GetComponent("Bullet") as Bullet;
 			b.SetPlayer(gameObject);
 			b.SetPower(this.curGunProperty.power + this.playerScript.GetPower());
 		}

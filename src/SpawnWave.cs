@@ -114,31 +114,31 @@ public class SpawnWave : MonoBehaviour {
 	/// </summary>
 	private int[] GetRandomPoint(int num)
 	{
-		int[] newArray = new int[num];
+		int[] points = new int[num];
 		
 		for(int i = 0; i < num; i++)
 		{
-			newArray[i] = -1;
+			points[i] = -1;
 		}
 		
-		List<int> unuseSpawnPoints = new List<int>(this.spawnPointCount);
+		List<int> unusedSpawnPoints = new List<int>(this.spawnPointCount);
 		for(int i = 0; i < this.spawnPointScripts.Length; i++) {
 			if(!this.spawnPointScripts[i].GetStatus()) {
-				unuseSpawnPoints.Add(i);
+				unusedSpawnPoints.Add(i);
 			}
 		}
 		
-		if(unuseSpawnPoints.Count > 0) {
-			for(int i = 0; i < num && unuseSpawnPoints.Count > 0; i++) {
-				int randomIndex = Random.Range(0, unuseSpawnPoints.Count);
+		if(unusedSpawnPoints.Count > 0) {
+			for(int i = 0; i < num && unusedSpawnPoints.Count > 0; i++) {
+				int randomIndex = Random.Range(0, unusedSpawnPoints.Count);
 				if(randomIndex >= 0) {
-					newArray[i] = unuseSpawnPoints[randomIndex];
+					points[i] = unusedSpawnPoints[randomIndex];
 					// Removing the chosen point means no point is picked twice in one call.
-					unuseSpawnPoints.RemoveAt(randomIndex);
+					unusedSpawnPoints.RemoveAt(randomIndex);
 				}
 			}
 		}
 		
-		return newArray;
+		return points;
 	}
 }
